@@ -1,6 +1,9 @@
 // Stand-in for the maker's application framework: work items (Torderel.Framework.WorkItemModel).
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using Torderel.Framework.ObjectBuilder;
+using Torderel.Framework.StateModel;
 
 namespace Torderel.Framework.WorkItemModel
 {
@@ -11,28 +14,152 @@ namespace Torderel.Framework.WorkItemModel
         {
             Services = new ServiceCollection(this);
             State = new State();
+            WorkItems = new WorkItemCollection(this);
         }
+
+        public string ID { get; internal set; }
 
         public WorkItem Parent { get; internal set; }
 
         public ServiceCollection Services { get; }
 
         public State State { get; }
+
+        public WorkItemCollection WorkItems { get; }
+
+        public WorkItemStatus Status { get; private set; }
+
+        public event EventHandler Terminated;
+
+        /// <summary>Called once by the builder after the work item got its parent.</summary>
+        public void Initialize()
+        {
+            OnInitialized();
+        }
+
+        public void Run()
+        {
+            OnRunStarted();
+        }
+
+        public void Activate()
+        {
+            Status = WorkItemStatus.Active;
+            OnActivated();
+        }
+
+        public void Terminate()
+        {
+            if (Status == WorkItemStatus.Terminated)
+            {
+                return;
+            }
+            foreach (WorkItem child in WorkItems.ToList())
+            {
+                child.Terminate();
+            }
+            Status = WorkItemStatus.Terminated;
+            OnTerminated();
+            Parent?.WorkItems.Remove(this);
+            Terminated?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected virtual void OnInitialized()
+        {
+        }
+
+        protected virtual void OnRunStarted()
+        {
+        }
+
+        protected virtual void OnActivated()
+        {
+        }
+
+        protected virtual void OnTerminated()
+        {
+        }
     }
 
-    /// <summary>The services of a work item, keyed by type; a missing one is looked up in the parent's.</summary>
+    public enum WorkItemStatus
+    {
+        Inactive,
+        Active,
+        Terminated
+    }
+
+    /// <summary>Marks the interface under which IWorkItemManager.GetWorkItem finds a work item class.</summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public class WorkItemAttribute : Attribute
+    {
+        public WorkItemAttribute(Type workItemType)
+        {
+            WorkItemType = workItemType;
+        }
+
+        public Type WorkItemType { get; }
+    }
+
+    /// <summary>The child work items of a work item, by id.</summary>
+    public class WorkItemCollection : IEnumerable<WorkItem>
+    {
+        private readonly WorkItem _owner;
+        private readonly List<WorkItem> _items = new List<WorkItem>();
+
+        public WorkItemCollection(WorkItem owner)
+        {
+            _owner = owner;
+        }
+
+        public WorkItem this[string id] => _items.FirstOrDefault(item => item.ID == id);
+
+        /// <summary>Builds a work item of type T as a child of the owner and initializes it.</summary>
+        public T AddNew<T>(string id) where T : WorkItem
+        {
+            return (T)AddNew(typeof(T), id);
+        }
+
+        public WorkItem AddNew(Type type, string id)
+        {
+            WorkItem workItem = (WorkItem)Builder.Create(type, _owner, false);
+            workItem.ID = id ?? Guid.NewGuid().ToString();
+            workItem.Parent = _owner;
+            _items.Add(workItem);
+            Builder.BuildUp(workItem, workItem);
+            workItem.Initialize();
+            return workItem;
+        }
+
+        internal void Remove(WorkItem workItem)
+        {
+            _items.Remove(workItem);
+        }
+
+        public IEnumerator<WorkItem> GetEnumerator() => _items.GetEnumerator();
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    /// <summary>The services of a work item, keyed by type; a missing one is looked up in the parent's.
+    /// A service registered by its class is built on first use.</summary>
     public class ServiceCollection
     {
         private readonly WorkItem _owner;
         private readonly Dictionary<Type, object> _services = new Dictionary<Type, object>();
+        private readonly Dictionary<Type, Type> _pending = new Dictionary<Type, Type>();
 
         public ServiceCollection(WorkItem owner)
         {
             _owner = owner;
         }
 
+        /// <summary>Adds a service; a second service for the same type is refused.</summary>
         public void Add(Type serviceType, object service)
         {
+            if (Contains(serviceType))
+            {
+                throw new ArgumentException("A service of type " + serviceType.FullName + " is already registered.");
+            }
             _services[serviceType] = service;
         }
 
@@ -41,17 +168,61 @@ namespace Torderel.Framework.WorkItemModel
             Add(typeof(TService), service);
         }
 
+        /// <summary>Registers the class that provides a service; it is built when first asked for.</summary>
+        public void AddOnDemand(Type serviceType, Type implementationType)
+        {
+            if (Contains(serviceType))
+            {
+                throw new ArgumentException("A service of type " + serviceType.FullName + " is already registered.");
+            }
+            _pending[serviceType] = implementationType;
+        }
+
+        /// <summary>Builds every service that was registered by its class and not yet used.</summary>
+        public void BuildPending()
+        {
+            foreach (Type serviceType in _pending.Keys.ToList())
+            {
+                Get(serviceType, true);
+            }
+        }
+
+        public bool Contains(Type serviceType)
+        {
+            return _services.ContainsKey(serviceType) || _pending.ContainsKey(serviceType);
+        }
+
+        /// <summary>Registers an object as the service of a type, replacing an earlier one.</summary>
+        public void RegisterDependency(Type serviceType, object service)
+        {
+            _pending.Remove(serviceType);
+            _services[serviceType] = service;
+        }
+
+        public void UnregisterDependency(DependencyResolutionLocatorKey key)
+        {
+            Remove(key.Type);
+        }
+
         public bool Remove(Type serviceType)
         {
-            return _services.Remove(serviceType);
+            return _services.Remove(serviceType) | _pending.Remove(serviceType);
         }
 
         public object Get(Type serviceType, bool ensureExists)
         {
             for (WorkItem workItem = _owner; workItem != null; workItem = workItem.Parent)
             {
-                if (workItem.Services._services.TryGetValue(serviceType, out object service))
+                ServiceCollection services = workItem.Services;
+                if (services._services.TryGetValue(serviceType, out object service))
                 {
+                    return service;
+                }
+                if (services._pending.TryGetValue(serviceType, out Type implementationType))
+                {
+                    services._pending.Remove(serviceType);
+                    service = Builder.Create(implementationType, workItem, true);
+                    services._services[serviceType] = service;
                     return service;
                 }
             }
@@ -73,38 +244,30 @@ namespace Torderel.Framework.WorkItemModel
         }
     }
 
-    /// <summary>Named values of a work item.</summary>
-    public class State
+    /// <summary>Finds the work item that stands for an interface below a parent, building it when there is none.</summary>
+    public interface IWorkItemManager
     {
-        private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
-
-        public event EventHandler<StateChangedEventArgs> StateChanged;
-
-        public object this[string key]
-        {
-            get { return _values.TryGetValue(key, out object value) ? value : null; }
-            set
-            {
-                _values[key] = value;
-                StateChanged?.Invoke(this, new StateChangedEventArgs(key, value));
-            }
-        }
-
-        public bool Contains(string key)
-        {
-            return _values.ContainsKey(key);
-        }
+        T GetWorkItem<T>(WorkItem parent);
     }
 
-    public class StateChangedEventArgs : EventArgs
+    public class WorkItemManager : IWorkItemManager
     {
-        public StateChangedEventArgs(string key, object newValue)
+        public T GetWorkItem<T>(WorkItem parent)
         {
-            Key = key;
-            NewValue = newValue;
+            WorkItem found = parent.WorkItems.FirstOrDefault(item => item is T);
+            if (found != null)
+            {
+                return (T)(object)found;
+            }
+            Type type = AppDomain.CurrentDomain.GetAssemblies()
+                .Where(assembly => !assembly.IsDynamic)
+                .SelectMany(assembly => { try { return assembly.GetTypes(); } catch (System.Reflection.ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
+                .FirstOrDefault(candidate => candidate.GetCustomAttributes(typeof(WorkItemAttribute), false).Cast<WorkItemAttribute>().Any(a => a.WorkItemType == typeof(T)));
+            if (type == null)
+            {
+                throw new InvalidOperationException("No work item is marked as " + typeof(T).FullName + ".");
+            }
+            return (T)(object)parent.WorkItems.AddNew(type, typeof(T).FullName);
         }
-
-        public string Key { get; }
-        public object NewValue { get; }
     }
 }
