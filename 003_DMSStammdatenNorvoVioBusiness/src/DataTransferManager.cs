@@ -185,7 +185,7 @@ namespace DMSStammdatenNorvoVio.Business
             
 			        mandantTransferResult.CountSuccessful = gelesenMandanten;
 			        mandantTransferResult.CountTotal = mandanten.Count();
-			        mandantTransferResult.SetCounts(mandantTransferResult.CountSuccessful.Value, mandantTransferResult.CountTotal.Value);
+			        mandantTransferResult.SetCounts(mandantTransferResult.CountTotal.Value, mandantTransferResult.CountSuccessful.Value);
 
 			        dataTransferResult.MandantenResult = mandantTransferResult;
 			    }
@@ -471,7 +471,7 @@ namespace DMSStammdatenNorvoVio.Business
 				var kostentraeger = KostDataProvider.GetKostInformationen(waitingDialog, "2", mandant, dataTransferOptions);
 				KostWriter.SaveKostDaten(kostentraeger, waitingDialog);
 
-				kostenstellenTransferResult.ResultCode = ResultCode.Successful;
+				kostenstellenTransferResult.ResultCode = ResultCode.Success;
 			}
 			catch (Exception exception)
 			{

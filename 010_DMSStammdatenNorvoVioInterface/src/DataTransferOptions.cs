@@ -44,10 +44,10 @@ namespace DMSStammdatenNorvoVio.Interface
         private bool _geschaeftspartnerKanzleiweit ;
         private bool _geschaeftspartnerErweitert ;
         /// <summary>
-        /// Starts at 0 and is an int, the same type as the account-number parameter of
-        /// IGeschaeftspartnerDataProvider.GetSingleGeschaeftspartner.
+        /// Starts at 0 and is an int.
         /// </summary>
         private int _geschaeftspartnerKontoNr  = 0;
+        private Guid? _geschaeftspartnerGuid ;
         private bool _kundenUebernehmen ;
         private bool _lieferantenUebernehmen ;
         /// <summary>
@@ -183,6 +183,16 @@ namespace DMSStammdatenNorvoVio.Interface
             {
                 _geschaeftspartnerKontoNr = value;
                 NotifyPropertyChanged("GeschaeftspartnerKontoNr");
+            }
+        }
+
+        public Guid? GeschaeftspartnerGuid
+        {
+            get { return _geschaeftspartnerGuid; }
+            set
+            {
+                _geschaeftspartnerGuid = value;
+                NotifyPropertyChanged("GeschaeftspartnerGuid");
             }
         }
 

@@ -1,7 +1,7 @@
 /*
  * A contract for reading the business partners of one client, identified by Guid, in full or
  * compact form and filtered by partner type. Both list calls take an optional changedDate that
- * defaults to null. A third call looks up a single partner by account number, and every call takes
+ * defaults to null. A third call looks up a single partner by its Guid, and every call takes
  * a wait dialog.
  */
 using System;
@@ -14,6 +14,6 @@ namespace DMSStammdatenNorvoVio.Interface
     {
         IEnumerable<Geschaeftspartner> GetGeschaeftspartner(IWaitDialog waitingDialog, Guid mandantGuid, GeschaeftspartnerTyp geschaeftspartnerTyp, DateTime? changedDate = null);
         IEnumerable<GeschaeftspartnerKompakt> GetGeschaeftspartnerKompakt(IWaitDialog waitingDialog, Guid mandantGuid, GeschaeftspartnerTyp geschaeftspartnerTyp, DateTime? changedDate = null);
-        Geschaeftspartner GetSingleGeschaeftspartner(IWaitDialog waitingDialog, Guid mandantGuid, int geschaeftspartnerKontoNr);
+        Geschaeftspartner GetSingleGeschaeftspartner(IWaitDialog waitingDialog, Guid mandantGuid, Guid geschaeftspartnerGuid);
     }
 }

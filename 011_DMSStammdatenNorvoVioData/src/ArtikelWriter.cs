@@ -217,7 +217,7 @@ namespace DMSStammdatenNorvoVio.Data
                 if (waitingDialog.CancellationToken.IsCancellationRequested)
                 {
                     // Marks the shared result as canceled; the caller's loop then stops.
-                    transferResult.ResultCode = ResultCode.Cancel;
+                    transferResult.ResultCode = ResultCode.Canceled;
                     return true;
                 }
             }

@@ -16,7 +16,6 @@ using Torderel.Framework.Diagnostics;
 
 namespace DMSStammdatenNorvoVio.Data
 {
-    [Service(typeof(IAusnahmelistenDataProvider))]
     public class AusnamelistenDataProvider : IAusnahmelistenDataProvider
     {
         /// <summary>

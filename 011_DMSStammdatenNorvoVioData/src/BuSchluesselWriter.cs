@@ -196,7 +196,7 @@ namespace DMSStammdatenNorvoVio.Data
                 if (waitingDialog.CancellationToken.IsCancellationRequested)
                 {
                     // Sets the shared result to Cancel; the loop breaks on the returned true.
-                    transferResult.ResultCode = ResultCode.Cancel;
+                    transferResult.ResultCode = ResultCode.Canceled;
                     return true;
                 }
             }

@@ -255,15 +255,12 @@ namespace DMSStammdatenNorvoVio.Data
                                 // the progress text below.
                                 Tracer.Verbose(Namespace.TraceCategory, "Überspringe Geschäftspartner {0} => Bezeichnung fehlt", debkredId);
                             }
-                            // The counter is raised only inside the progress call on the next
-                            // line, so at this point it holds the number of partners handled
-                            // before the current one. Skipped partners are counted like written
-                            // ones.
-                            transferResult.CountSuccessful = count;
                             // The pre-increment makes the text show the 1-based position, e.g.
                             // "Geschäftspartner: 3 von 10" after the third partner. A null dialog
                             // is ignored.
                             SetWaitingSubText(waitDialog, String.Format("Für Unternehmen: {0}, Geschäftspartner: {1} von {2}", mandantNr, ++count, transferResult.CountTotal));
+                            // Skipped partners are counted like written ones.
+                            transferResult.CountSuccessful = count;
                         }
                     }
                 }
@@ -592,11 +589,9 @@ namespace DMSStammdatenNorvoVio.Data
                             {
                                 Tracer.Verbose(Namespace.TraceCategory, "Überspringe Geschäftspartner {0} => Bezeichnung fehlt", debkredId);
                             }
-                            // The counter here also holds the partners handled before the current
-                            // one until the progress call raises it.
-                            transferResult.CountSuccessful = count;
                             // Progress shows the 1-based position of the partner just handled.
                             SetWaitingSubText(waitDialog, String.Format("Für Unternehmen: {0}, Geschäftspartner: {1} von {2}", mandantNr, ++count, transferResult.CountTotal));
+                            transferResult.CountSuccessful = count;
                         }
                     }
                 }

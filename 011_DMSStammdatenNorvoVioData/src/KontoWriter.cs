@@ -302,9 +302,9 @@ namespace DMSStammdatenNorvoVio.Data
                             }
                         }
 
-                        transferResult.CountSuccessful = count;
                         // Example: with three rows, the texts read 1 von 3, 2 von 3, 3 von 3.
                         SetWaitingSubText(waitDialog, string.Format("Konto-Hauptfunktionen für Unternehmen {0}: {1} von {2}", mandant, ++count, total));
+                        transferResult.CountSuccessful = count;
                     }
                 }
 

@@ -220,7 +220,7 @@ namespace DMSStammdatenNorvoVio.Data
             {
                 if (waitingDialog.CancellationToken.IsCancellationRequested)
                 {
-                    transferResult.ResultCode = ResultCode.Cancel;
+                    transferResult.ResultCode = ResultCode.Canceled;
                     return true;
                 }
             }

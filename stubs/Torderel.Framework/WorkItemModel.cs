@@ -238,9 +238,9 @@ namespace Torderel.Framework.WorkItemModel
             return (T)Get(typeof(T), false);
         }
 
-        public T Get<T>(bool ensureExists)
+        public T Get<T>(bool throwIfMissing)
         {
-            return (T)Get(typeof(T), ensureExists);
+            return (T)Get(typeof(T), throwIfMissing);
         }
     }
 
