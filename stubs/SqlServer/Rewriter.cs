@@ -263,7 +263,7 @@ static class Rewriter
 
     /// <summary>CREATE TABLE with SQL Server types: the types stay as declared (the server reads them back to type its
     /// result columns); (max) and CLUSTERED go, IDENTITY makes the rowid key, text compares without regard to case as on
-    /// SQL Server, and a trigger turns '' in number columns into 0, as SQL Server's conversion does.</summary>
+    /// SQL Server, longer text than declared is refused, and a trigger turns '' in number columns into 0, as SQL Server's conversion does.</summary>
     public static List<string> CreateTable(List<Token> statement, bool ifNotExists)
     {
         var temporary = statement[1].Is("TEMP") || statement[1].Is("TEMPORARY");
@@ -302,6 +302,7 @@ static class Rewriter
                     var collate = parts.FindIndex(t => t.Is("COLLATE"));
                     if (collate >= 0) parts.RemoveRange(collate, 2);
                     parts.AddRange(Tokenize("COLLATE NOCASE"));
+                    if (!temporary && Next(parts, 1).IsSymbol("(") && parts[3].Kind == TokenKind.Number) parts.AddRange(Tokenize($"CHECK (length({parts[0]}) <= {parts[3].Text})"));
                 }
                 if (type is "int" or "smallint" or "tinyint" or "bigint" or "bit" or "decimal" or "numeric" or "float" or "real" or "money") numbers.Add(parts[0].ToString());
             }

@@ -41,7 +41,8 @@ sealed class Session(TcpClient client, string databasePath)
             while (tds.ReadMessage() is { } message)
             {
                 var (type, status, data) = message;
-                if ((status & 0x18) != 0) Reset();
+                if ((status & 0x08) != 0) Reset();
+                if ((status & 0x10) != 0) documents.Clear();
                 var reply = new TdsWriter();
                 switch (type)
                 {
@@ -197,13 +198,16 @@ sealed class Session(TcpClient client, string databasePath)
         Console.Error.WriteLine("SqlServer: " + exception.Message);
         if (exception is SqlError error) { reply.Error(error.Number, error.Message); return; }
         var message = exception is SqliteException sqlite ? Regex.Replace(sqlite.Message, @"^SQLite Error \d+: '(.*)'\.$", "$1", RegexOptions.Singleline) : exception.Message;
+        message = Regex.Replace(message, @"^table (\S+) already exists$", "There is already an object named '$1' in the database.");
+        message = Regex.Replace(message, @"^CHECK constraint failed: length\s*\(\s*(.*?)\s*\)\s*<=\s*(\d+)$", "String or binary data would be truncated in column '$1' (at most $2 characters).");
         var number = message switch
         {
             _ when message.StartsWith("no such table") => 208,
             _ when message.StartsWith("no such column") => 207,
             _ when message.Contains("syntax error") => 102,
             _ when message.Contains("UNIQUE constraint") => 2627,
-            _ when message.Contains("already exists") => 2714,
+            _ when message.StartsWith("There is already") => 2714,
+            _ when message.StartsWith("String or binary data") => 8152,
             _ when message.Contains("database is locked") => 1222,
             _ => 50000,
         };
