@@ -1,0 +1,139 @@
+// The batch master-data transfer as the program runs it: the plug-ins the program loads, the DMS database
+// opened and the exclusion lists filled as ContentWorkItem does, then DataTransferWorkItem.RunDataTransfer
+// over the data files of BatchData into the SQL Server stand-in.
+using System;
+using System.Data.SqlClient;
+using System.Linq;
+using DMSStammdatenNorvoVio.Interface;
+using DMSStammdatenNorvoVio.Workflow;
+using Torderel.Framework.PresentationModel;
+using Tests.Shared;
+using Xunit;
+
+namespace DataTransfer.Tests
+{
+    public sealed class BatchTransferTests : IDisposable
+    {
+        private readonly SqlServerStandIn _sqlServer = new SqlServerStandIn();
+        private readonly BatchData _data;
+
+        public BatchTransferTests()
+        {
+            _data = new BatchData(_sqlServer.Port);
+        }
+
+        public void Dispose()
+        {
+            _data.Dispose();
+            _sqlServer.Dispose();
+        }
+
+        [Fact]
+        public void BatchRunFillsEveryTable()
+        {
+            DataTransferResult result = RunBatch(BatchData.Options());
+
+            Assert.Equal(new[] { "Alpha GmbH|Hauptstr. 1|Soll", "Beta KG|Ring 2|Ist" }, Rows("SELECT MANDANT_BEZ, MANDANT_STR, MANDANT_USTBESTEUERUNG FROM N_MANDANT ORDER BY MANDANT_ID"));
+            Assert.Equal(3, result.MandantenResult.CountTotal);
+            Assert.Equal(new[] { "000001001D000000000010001|Meier, Anna|DE02500105170137075030|0911 1",
+                "000001001D000000000010002|Muster GmbH|DE12500105170648489890|", "000001001D000000000010003|Verein Sport|DE89370400440532013000|" },
+                Rows("SELECT DEBKRED_ID, DEBKRED_BEZ, DEBKRED_IBAN, DEBKRED_TELNR FROM N_DEBKRED ORDER BY DEBKRED_ID"));
+            Assert.Equal(4, Count("N_DEBKRED_KONTO"));
+            Assert.Equal(new[] { "000001001KOST1000000100|Verwaltung", "000001001KOST1000000200|Vertrieb", "000001002KOST1000000100|Lager" },
+                Rows("SELECT KOST_ID, KOST_LANGBEZ FROM N_KOST1 ORDER BY KOST_ID"));
+            Assert.Equal(new[] { "000001001KOST2000007000|Projekt A" }, Rows("SELECT KOST_ID, KOST_LANGBEZ FROM N_KOST2"));
+            Assert.Equal(new[] { "000001001x000001200|Bank", "000001001x000008400|Erlöse", "000001002x000001200|Bank Beta" },
+                Rows("SELECT KONTO_ID, KONTO_BEZ FROM N_KONTO_SKIL ORDER BY KONTO_ID"));
+            Assert.Equal(new[] { "100|1001" }, Rows("SELECT FunktionsErgaenzung, MANDANT_NR FROM N_HAUPTFUNKTIONERG"));
+            Assert.Equal(new[] { "1001|8400|8400", "1002|1200|1200" }, Rows("SELECT MANDANT_NR, KTOVON, KTOBIS FROM N_KONTENPLAN ORDER BY MANDANT_NR"));
+            Assert.Equal(new[] { "1001|A-100|Schraube", "1001|A-200|Mutter", "1002|B-1|Dübel" }, Rows("SELECT MANDANT_NR, ARTIKEL_NR, ARTIKEL_BEZ FROM N_ARTIKEL ORDER BY ARTIKEL_ID"));
+            Assert.Equal(new[] { "1001|9|19.00", "1002|8|7.00" }, Rows("SELECT MANDANT_NR, BU, MWST FROM N_BU_SCHLUESSEL ORDER BY MANDANT_NR"));
+        }
+
+        [Fact]
+        public void DeltaRunUpdatesOnlyTheChangedPartner()
+        {
+            RunBatch(BatchData.Options());
+            DateTime firstMark = Timestamp();
+            _data.WritePartners("Schulze", "Umbenannt GmbH", DateTime.Now.AddMinutes(1), new DateTime(2020, 1, 1));
+
+            RunBatch(BatchData.Options());
+
+            Assert.Equal(new[] { "Schulze, Anna", "Muster GmbH", "Verein Sport" }, Rows("SELECT DEBKRED_BEZ FROM N_DEBKRED ORDER BY DEBKRED_ID"));
+            // One changed partner counts as one saved, so the delta mark moves on.
+            Assert.True(Timestamp() > firstMark);
+        }
+
+        [Fact]
+        public void ExclusionListKeepsItsClientOut()
+        {
+            Execute("INSERT INTO N_STAMMDATEN_AUSNAHMELISTEN (SYSROWID, BERATER_NR, TYP) VALUES ('list-1', '4711', 'Ausschlussliste')");
+            Execute("INSERT INTO N_STAMMDATEN_MDT_NR (SYSROWID, AUSNAHMELISTE_GUID, MANDANT_NR) VALUES ('entry-1', 'list-1', 1002)");
+
+            RunBatch(BatchData.Options());
+
+            Assert.Equal(new[] { "1001" }, Rows("SELECT MANDANT_NR FROM N_MANDANT"));
+            Assert.Equal(new[] { "1001" }, Rows("SELECT DISTINCT MANDANT_NR FROM N_ARTIKEL"));
+        }
+
+        /// <summary>The program's chain: its plug-ins, the database opened and the exclusion lists filled as
+        /// ContentWorkItem does, then the transfer work item.</summary>
+        private static DataTransferResult RunBatch(DataTransferOptions options)
+        {
+            var shellApplication = new ShellApplication();
+            shellApplication.LoadPlugIns("DMSStammdatenNorvoVio.CommonServices", "DMSStammdatenNorvoVio.Presentation");
+            var rootWorkItem = shellApplication.RootWorkItem;
+            IConApiConnection conApiConnection = rootWorkItem.Services.Get<IConApiConnection>(true);
+            Assert.True(conApiConnection.Connect_DMSDB());
+            try
+            {
+                rootWorkItem.Services.Get<IAusnahmelistenDataProvider>(true).FillAusnahmelisten(options);
+                var dataTransferWorkItem = rootWorkItem.WorkItems.AddNew<DataTransferWorkItem>("DMSStammdatenNorvoVio.Workflow.DataTransferWorkItem");
+                return dataTransferWorkItem.RunDataTransfer(options);
+            }
+            finally
+            {
+                conApiConnection.Disconnect();
+                rootWorkItem.Terminate();
+            }
+        }
+
+        private DateTime Timestamp()
+        {
+            return DateTime.Parse(Rows("SELECT TIMESTAMP FROM N_STAMMDATEN_TIMESTAMPS WHERE VALUE = '" + BatchData.Alpha + "'").Single(), System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        private string[] Rows(string query)
+        {
+            using (var connection = new SqlConnection(_sqlServer.ConnectionString))
+            using (var command = new SqlCommand(query, connection))
+            {
+                connection.Open();
+                using (var reader = command.ExecuteReader())
+                {
+                    var rows = new System.Collections.Generic.List<string>();
+                    while (reader.Read())
+                    {
+                        rows.Add(string.Join("|", Enumerable.Range(0, reader.FieldCount).Select(field => Convert.ToString(reader[field], System.Globalization.CultureInfo.InvariantCulture))));
+                    }
+                    return rows.ToArray();
+                }
+            }
+        }
+
+        private int Count(string table)
+        {
+            return int.Parse(Rows("SELECT COUNT(*) FROM " + table).Single());
+        }
+
+        private void Execute(string statement)
+        {
+            using (var connection = new SqlConnection(_sqlServer.ConnectionString))
+            using (var command = new SqlCommand(statement, connection))
+            {
+                connection.Open();
+                command.ExecuteNonQuery();
+            }
+        }
+    }
+}
