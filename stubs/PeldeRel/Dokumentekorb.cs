@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
+using PeldeRel.Dokumentekorb.Common;
 using Torderel.Framework.PresentationModel.Workspaces;
 
 namespace PeldeRel.Dokumentekorb.Public

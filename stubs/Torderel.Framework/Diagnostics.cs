@@ -21,6 +21,7 @@ namespace Torderel.Framework.Diagnostics
     /// <summary>The trace of one method call; disposing it writes the method's end.</summary>
     public interface IMethodTrace : IDisposable
     {
+        void SetMethodReturnValue(object value);
     }
 
     public static partial class Tracer
@@ -99,6 +100,11 @@ namespace Torderel.Framework.Diagnostics
                 _method = new System.Diagnostics.StackFrame(2).GetMethod()?.Name;
                 Write(level, category, "{0}.{1}({2}) begin", new object[] {
                     instance?.GetType().Name, _method, string.Join(", ", (arguments ?? new object[0]).Select(a => a ?? "null")) });
+            }
+
+            public void SetMethodReturnValue(object value)
+            {
+                Write(_level, _category, "{0} returns {1}", new object[] { _method, value ?? "null" });
             }
 
             public void Dispose()

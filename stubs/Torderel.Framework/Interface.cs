@@ -88,7 +88,7 @@ namespace Torderel.Framework.Interface
         public static void ShowException(string caption, Exception exception)
         {
             Console.Error.WriteLine(caption + ": " + exception);
-            MessageBox.Show(exception.Message + Environment.NewLine + Environment.NewLine + exception, caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            MessageBox.Show(exception.Message + System.Environment.NewLine + System.Environment.NewLine + exception, caption, MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
     }
 }

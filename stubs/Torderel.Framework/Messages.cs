@@ -10,7 +10,7 @@ using System.Xml.Linq;
 namespace Torderel.Framework.Messages
 {
     /// <summary>One message of the catalogue.</summary>
-    public interface IMessageObject
+    public partial interface IMessageObject
     {
     }
 
