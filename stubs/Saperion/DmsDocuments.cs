@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -60,8 +61,8 @@ namespace TORDEREL.DMS.Saperion
             string documentHandle = Guid.NewGuid().ToString("N").ToUpperInvariant();
             using (SqlConnection connection = DmsDatabase.Open())
             {
-                HashSet<string> columns = ReadColumns(connection, table);
-                string unknown = index.Keys.FirstOrDefault(key => !columns.Contains(key));
+                Dictionary<string, Type> columns = ReadColumns(connection, table);
+                string unknown = index.Keys.FirstOrDefault(key => !columns.ContainsKey(key));
                 if (unknown != null)
                 {
                     throw new ArgumentException("The table " + table + " has no field " + unknown + ".", nameof(index));
@@ -82,7 +83,7 @@ namespace TORDEREL.DMS.Saperion
                     command.Parameters.AddWithValue("@xhdoc", documentHandle);
                     for (int i = 0; i < names.Count; i++)
                     {
-                        command.Parameters.AddWithValue("@p" + i, index[names[i]] ?? string.Empty);
+                        command.Parameters.AddWithValue("@p" + i, ToFieldValue(index[names[i]], columns[names[i]]));
                     }
                     command.ExecuteNonQuery();
                 }
@@ -103,12 +104,29 @@ namespace TORDEREL.DMS.Saperion
             }
         }
 
-        private static HashSet<string> ReadColumns(SqlConnection connection, string table)
+        /// <summary>An index value as the DMS takes it for a field of that type: dates as dd.MM.yyyy (with the time
+        /// HH:mm:ss), an empty value of a field that holds no text as no value.</summary>
+        private static object ToFieldValue(string value, Type fieldType)
+        {
+            if (fieldType == typeof(string))
+            {
+                return value ?? string.Empty;
+            }
+            if (string.IsNullOrEmpty(value))
+            {
+                return DBNull.Value;
+            }
+            return fieldType == typeof(DateTime)
+                ? (object)DateTime.ParseExact(value, new[] { "dd.MM.yyyy", "dd.MM.yyyy HH:mm:ss" }, CultureInfo.InvariantCulture, DateTimeStyles.None)
+                : value;
+        }
+
+        private static Dictionary<string, Type> ReadColumns(SqlConnection connection, string table)
         {
             using (SqlCommand command = new SqlCommand("SELECT * FROM " + table + " WHERE 1 = 0", connection))
             using (SqlDataReader reader = command.ExecuteReader())
             {
-                return new HashSet<string>(Enumerable.Range(0, reader.FieldCount).Select(reader.GetName), StringComparer.OrdinalIgnoreCase);
+                return Enumerable.Range(0, reader.FieldCount).ToDictionary(reader.GetName, reader.GetFieldType, StringComparer.OrdinalIgnoreCase);
             }
         }
 

@@ -6,6 +6,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using PeldeRel.Dokumentekorb.Common;
@@ -15,7 +16,6 @@ using Torderel.Framework.Messages;
 using Torderel.Framework.PresentationModel.Workspaces;
 using Torderel.Framework.Validation;
 using Torderel.Framework.WorkItemModel;
-using Torderel.PeldeRel.DocTrayPlugIn.Business;
 using Torderel.PeldeRel.DocTrayPlugIn.Data.Dms;
 using Torderel.PeldeRel.DocTrayPlugIn.Interface.Common;
 
@@ -171,9 +171,7 @@ namespace Torderel.PeldeRel.DocTrayPlugIn.Workflow
     /// </summary>
     protected void AddAttributesCreationDateTime(Dictionary<string, string> propertyList)
     {
-      DateTime now = DateTime.Now;
-      propertyList.Add("ERSTELL_DATUM", DateTimeHelper.ToDmsDateString(now));
-      propertyList.Add("ERSTELL_ZEIT", now.ToString("HH:mm:ss"));
+      propertyList.Add("ERSTELL_DATUM", DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture));
     }
 
     protected void WaitDialogCreate(string text)
