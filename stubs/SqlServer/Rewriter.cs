@@ -51,11 +51,10 @@ static class Rewriter
             }
             if (c == '[') { tokens.Add(new Token(TokenKind.Name, Quoted(sql, ref i, ']'))); continue; }
             if (c == '"') { tokens.Add(new Token(TokenKind.Name, Quoted(sql, ref i, '"'))); continue; }
-            if (c == '{')
+            if (c == '{' && sql.IndexOf('\'', i) is var quote && quote > i && sql.IndexOf('}', i) > quote)
             {
                 // ODBC escape {ts '…'}, {d '…'}: the literal inside, in the form this server stores dates in.
-                var start = sql.IndexOf('\'', i);
-                i = start;
+                i = quote;
                 var literal = Quoted(sql, ref i, '\'');
                 i = sql.IndexOf('}', i) + 1;
                 tokens.Add(new Token(TokenKind.String, DateTime.TryParse(literal, System.Globalization.CultureInfo.InvariantCulture, out var date) ? Values.DateText(date) : literal));
