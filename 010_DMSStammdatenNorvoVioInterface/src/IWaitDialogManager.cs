@@ -221,6 +221,36 @@ namespace DMSStammdatenNorvoVio.Interface
         /// gesamten Fortschritt steht.
         /// </summary>
         Continuous,
+
+        /// <summary>
+        /// Der Fortschritt wird als Prozentzahl angezeigt.
+        /// </summary>
+        Percent,
+
+        /// <summary>
+        /// Der Fortschritt wird als Anzahl angezeigt.
+        /// </summary>
+        Number,
+
+        /// <summary>
+        /// Fortschritt ohne bekanntes Ende: wie Marquee.
+        /// </summary>
+        Indeterminate = Marquee,
+
+        /// <summary>
+        /// Fortschritt in Schritten: wie Continuous.
+        /// </summary>
+        Determinate = Continuous,
+
+        /// <summary>
+        /// Balken, der die Schritte zeigt: wie Continuous.
+        /// </summary>
+        ProgressBar = Continuous,
+
+        /// <summary>
+        /// Schritte als Blöcke: wie Blocks.
+        /// </summary>
+        EPR = Blocks,
     }
 
     /// <summary>
