@@ -62,6 +62,20 @@ namespace Torderel.Framework.Windows.Controls
         public bool UseDefaultColors { get; set; }
         public string ValueMember { get; set; }
 
+        /// <summary>Assigning a data source, even the same one again, shows its current rows.</summary>
+        public new object DataSource
+        {
+            get { return base.DataSource; }
+            set
+            {
+                (value as BindingSource)?.ResetBindings(false);
+                if (base.DataSource != value)
+                {
+                    base.DataSource = value;
+                }
+            }
+        }
+
         public GridSelection Selection => new GridSelection(SelectedRows);
 
         public bool IsUpdating => _updateDepth > 0;
