@@ -105,9 +105,9 @@ namespace Torderel.Framework.MicroKernel
             return (T)Get(typeof(T), false);
         }
 
-        public T Get<T>(bool ensureExists)
+        public T Get<T>(bool throwIfMissing)
         {
-            return (T)Get(typeof(T), ensureExists);
+            return (T)Get(typeof(T), throwIfMissing);
         }
     }
 }
