@@ -26,7 +26,6 @@ namespace DMSStammdatenNorvoVio.Interface
         /// </summary>
         private int? _mandantNr ;
         private Guid? _mandantGuid ;
-        private Guid? _geschaeftspartnerGuid ;
         /// <summary>
         /// When true, CheckAusnahmenListe ignores the adviser and applies only the first entry of
         /// Ausnahmelisten.
@@ -86,19 +85,6 @@ namespace DMSStammdatenNorvoVio.Interface
             }
         }
 
-
-        /// <summary>
-        /// Set for a transfer of a single business partner; null transfers all of them.
-        /// </summary>
-        public Guid? GeschaeftspartnerGuid
-        {
-            get { return _geschaeftspartnerGuid; }
-            set
-            {
-                _geschaeftspartnerGuid = value;
-                NotifyPropertyChanged("GeschaeftspartnerGuid");
-            }
-        }
 
         public bool UseMandantZmsdNr
         {
