@@ -21,12 +21,6 @@ namespace Torderel.PeldeRel.Shared.Interfaces.DomainModel
         string Description { get; }
     }
 
-    public interface IRegister
-    {
-        string ID { get; }
-        string Description { get; }
-    }
-
     public interface IPerson
     {
         string ID { get; }
