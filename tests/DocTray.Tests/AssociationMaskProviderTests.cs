@@ -9,13 +9,17 @@ using System.Linq;
 using PeldeRel.Dokumentekorb.Common;
 using PeldeRel.Dokumentekorb.Public;
 using Tests.Shared;
+using Torderel.Framework.Extenders;
 using Torderel.Framework.Interface;
 using Torderel.Framework.Messages;
 using Torderel.Framework.PlugInModel;
 using Torderel.Framework.PresentationModel.SmartParts;
+using Torderel.Framework.Validation;
 using Torderel.Framework.Windows.Forms;
 using Torderel.Framework.WorkItemModel;
+using Torderel.PeldeRel.DocTrayPlugIn.Interface.AssociationComponent;
 using Torderel.PeldeRel.DocTrayPlugIn.Workflow.Association;
+using Torderel.PeldeRel.Shared.Interfaces.DomainModel;
 using Xunit;
 
 namespace DocTray.Tests
@@ -61,6 +65,8 @@ namespace DocTray.Tests
     {
         private readonly DmsFixture _fixture;
         private readonly List<string> _shown = new List<string>();
+        private readonly ExtenderCatalog _extenders = new ExtenderCatalog();
+        private readonly ListMessageListener _messages = new ListMessageListener();
         private readonly TrayDocument _document;
         private readonly IIndexMaskProvider _provider;
         private readonly AssociationMaskPresentation _presentation;
@@ -77,11 +83,12 @@ namespace DocTray.Tests
             tray.Services.Add<IMessageManager>(new MessageManager());
             tray.Services.Add<ISmartPartManager>(new SmartPartManager());
             tray.Services.Add<IRulesEngine>(new RulesEngine());
+            tray.Services.Add(_extenders);
             new PlugInManager(tray).LoadPlugIn("Torderel.PeldeRel.DocTrayPlugIn.Workflow");
             _provider = new WorkItemManager().GetWorkItem<IIndexMaskProvider>(tray);
             ((WorkItem)_provider).Run();
             _provider.SelectedDocument = _document;
-            _provider.ShowIndexMask(new DeckWorkspace(), new ListMessageListener(), new IndexMaskBehaviorData { ShowDokuNr = true });
+            _provider.ShowIndexMask(new DeckWorkspace(), _messages, new IndexMaskBehaviorData { ShowDokuNr = true });
             _presentation = (AssociationMaskPresentation)((WorkItem)_provider).State["PeldeRel.Dokumentekorb.Presentation.StateKey.AssociationMaskPresentation"];
         }
 
@@ -145,6 +152,43 @@ namespace DocTray.Tests
             Assert.Empty(archived);
             Assert.Equal(new[] { "DKO10074" }, _shown);
             Assert.Null(ReadRow());
+        }
+
+        [Fact]
+        public void Archive_StopsWhenTheTopicValidatorReportsAFinding()
+        {
+            _extenders.Add(new TopicLengthValidator());
+            _presentation.SelectedBereich = "1";
+            _presentation.SelectedTopicRule = "1";
+            _presentation.Topic = "Vorstandssitzung im März";
+
+            IList<ITrayDocument> archived = _provider.Archive(new List<ITrayDocument> { _document });
+
+            Assert.Empty(archived);
+            Assert.Equal(new[] { "Protokoll: Betreff zu lang" }, _messages.Messages);
+            Assert.Empty(_shown);
+            Assert.Null(ReadRow());
+        }
+
+        /// <summary>Refuses topics longer than 20 characters, naming the topic rule of the context.</summary>
+        private sealed class TopicLengthValidator : ITopicValidatorExtender
+        {
+            private string _topic;
+
+            public object ObjectToValidate
+            {
+                set { _topic = (string)value; }
+            }
+
+            public IValidationResultCollection Validate(object target, ExtenderContext context)
+            {
+                var results = new ValidationResultCollection();
+                if (_topic.Length > 20)
+                {
+                    results.Add(new ValidationResult(((IBetreffKnigge)context.Peek().Instance).Description + ": Betreff zu lang"));
+                }
+                return results;
+            }
         }
 
         private Dictionary<string, object> ReadRow()

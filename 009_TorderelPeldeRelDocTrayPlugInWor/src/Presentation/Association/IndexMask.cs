@@ -141,7 +141,7 @@ namespace Torderel.PeldeRel.DocTrayPlugIn.Presentation.Association
 
     private void Add(string label, Control input, string propertyName, Action refresh)
     {
-      _table.Controls.Add(new Label { Text = ResourceDataManager.Get<string>("Label_" + label, ResourceNames.Default), AutoSize = true, Anchor = AnchorStyles.Left });
+      _table.Controls.Add(new Label { Text = ResourceDataManager.Get<string>("Label_" + label, ResourceNames.Default), AutoSize = true, Anchor = AnchorStyles.Left | AnchorStyles.Top, Margin = new Padding(3, 6, 3, 0) });
       input.Width = 240;
       _table.Controls.Add(input);
       if (propertyName != null)
