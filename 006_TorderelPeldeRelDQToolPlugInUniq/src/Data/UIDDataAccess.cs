@@ -196,7 +196,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.UniqueDocId.Data
                                 while (reader.Read())
                                 {
                                     var item = MapToDocResult(reader, table);
-                                    item.IssueKeys.Add(Resource.IssueKeyEmptyUID);
+                                    item.IssueKeys.Add(Resource.IssueKeyNotCorrectUID);
                                     documentResult.Add(item);
                                 }
                             }
@@ -377,6 +377,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.UniqueDocId.Data
                 // result came from.
                 resultDoc.DDCName = table;
                 resultDoc.UniqueDocId = reader["UNIQUE_DOK_ID"].ToString();
+                resultDoc.DocumentNumber = GetIntValueFromField(reader["NUMMER"]);
                 // This is parsed for every row. A non-numeric resource value throws
                 // FormatException, which the calling Execute method records and wraps.
                 resultDoc.PlugInId = int.Parse(Resource.PlugInId);

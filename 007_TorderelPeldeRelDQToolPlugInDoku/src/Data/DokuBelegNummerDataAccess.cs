@@ -373,8 +373,8 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.DokuBelegNummer.Data
         }
 
         /// <summary>
-        /// Reads only XXSYSID and XHDOC from the row, so every query must return those two columns;
-        /// all other selected columns stay unread here.
+        /// Reads XXSYSID, XHDOC and DOKU_NR from the row, so every query must return those three
+        /// columns; all other selected columns stay unread here.
         /// </summary>
         private DQToolDocumentResult MapToDocResult(SqlDataReader reader, string table)
         {
@@ -389,6 +389,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.DokuBelegNummer.Data
             doc.XXSysId = GetIntValuesFromField(reader["XXSYSID"]);
             doc.DDCName = table;
             doc.XHDoc = reader["XHDOC"].ToString();
+            doc.DocumentNumber = GetIntValuesFromField(reader["DOKU_NR"]);
             // The plug-in id is parsed from the resource string for every row; a non-numeric value
             // makes int.Parse throw, and the calling check wraps that exception.
             doc.PlugInId = int.Parse(Resource.PlugInId);

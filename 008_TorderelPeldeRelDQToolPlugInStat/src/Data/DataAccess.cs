@@ -165,9 +165,9 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status.Data
                             // Timeout in seconds; every command in this class uses the same value.
                             cmd.CommandTimeout = 600;
                             // With CurrentDocumentPosition 200 and PackageSize 100, @docFrom is
-                            // 201 and @docTo is 300. The statement compares the number column
+                            // 200 and @docTo is 300. The statement compares the number column
                             // using > @docFrom and <= @docTo.
-                            cmd.Parameters.AddWithValue("@docFrom", status.CurrentDocumentPosition + 1);
+                            cmd.Parameters.AddWithValue("@docFrom", status.CurrentDocumentPosition);
                             cmd.Parameters.AddWithValue("@docTo", status.CurrentDocumentPosition + status.PackageSize);
 
                             using (var reader = cmd.ExecuteReader(CommandBehavior.Default))
@@ -254,9 +254,9 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status.Data
                             }
 
                             cmd.CommandTimeout = 600;
-                            // Same window as the inactive query: position plus one up to position
+                            // Same window as the inactive query: above the position up to position
                             // plus PackageSize.
-                            cmd.Parameters.AddWithValue("@docFrom", status.CurrentDocumentPosition + 1);
+                            cmd.Parameters.AddWithValue("@docFrom", status.CurrentDocumentPosition);
                             cmd.Parameters.AddWithValue("@docTo", status.CurrentDocumentPosition + status.PackageSize);
 
                             using (var reader = cmd.ExecuteReader(CommandBehavior.Default))

@@ -74,4 +74,75 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status.OpCodes
         #endregion
     }
 
+    public sealed class ValidationStrategyModule : PlugInStatusComponent
+    {
+        private const PlugInStatusComponent.Module MODULE = PlugInStatusComponent.Module.ValidationStrategy;
+
+        public static readonly OPCode Initialize = Create(1);
+        public static readonly OPCode GetStatus = Create(2);
+        public static readonly OPCode Execute = Create(3);
+        public static readonly OPCode CreateCustomFields = Create(4);
+        public static readonly OPCode InitPlugInStatus = Create(5);
+        public static readonly OPCode GetExistingTables = Create(6);
+        public static readonly OPCode GetIssueDocumentsByInactiveState = Create(7);
+        public static readonly OPCode GetIssueDocumentsByNotExistingState = Create(8);
+        public static readonly OPCode CreateDocumentResults = Create(9);
+        public static readonly OPCode CreateFailureGroup = Create(10);
+        public static readonly OPCode HandleIssues = Create(11);
+
+        #region Methods
+
+        private static OPCode Create(int code, OPCodeTags tags = OPCodeTags.None)
+        {
+            return new OPCode(OPDomain.Business,
+                9,
+                62,
+                (int)MODULE,
+                code,
+                tags);
+        }
+        #endregion
+    }
+
+    public sealed class StatusPrinciplesModule : PlugInStatusComponent
+    {
+        private const PlugInStatusComponent.Module MODULE = PlugInStatusComponent.Module.StatusPrinciples;
+
+        public static readonly OPCode CreateDocumentResults = Create(1);
+        public static readonly OPCode CreateFailureGroup = Create(2);
+
+        #region Methods
+
+        private static OPCode Create(int code, OPCodeTags tags = OPCodeTags.None)
+        {
+            return new OPCode(OPDomain.Business,
+                9,
+                62,
+                (int)MODULE,
+                code,
+                tags);
+        }
+        #endregion
+    }
+
+    public sealed class StatusProposedDataProviderModule : PlugInStatusComponent
+    {
+        private const PlugInStatusComponent.Module MODULE = PlugInStatusComponent.Module.StatusProposedDataProvider;
+
+        public static readonly OPCode ProvideProposedData = Create(1);
+
+        #region Methods
+
+        private static OPCode Create(int code, OPCodeTags tags = OPCodeTags.None)
+        {
+            return new OPCode(OPDomain.Business,
+                9,
+                62,
+                (int)MODULE,
+                code,
+                tags);
+        }
+        #endregion
+    }
+
 }

@@ -100,10 +100,10 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP.Data
                                 cmd.CommandTimeout = 600;
                                 // Package bounds come from the shared status: with
                                 // CurrentDocumentPosition 5000 and PackageSize 1000 the parameters
-                                // are 5001 and 6000, which the statement compares with DOKU_NR.
+                                // are 5000 and 6000, which the statement compares with DOKU_NR.
                                 // This method never changes CurrentDocumentPosition, so a second
                                 // call with the same status reads the same package again.
-                                cmd.Parameters.AddWithValue("@docFrom", state.CurrentDocumentPosition + 1);
+                                cmd.Parameters.AddWithValue("@docFrom", state.CurrentDocumentPosition);
                                 cmd.Parameters.AddWithValue("@docTo", state.CurrentDocumentPosition + state.PackageSize);
                                 using (SqlDataReader reader = cmd.ExecuteReader(CommandBehavior.Default))
                                 {
