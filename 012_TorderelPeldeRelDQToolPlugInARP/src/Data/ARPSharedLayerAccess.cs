@@ -544,12 +544,12 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP.Data
 							returnValue = returnValues[0].Identifier;
 						}
 					}
-					else
+					if (returnValue == 0)
 					{
-						// With id 0 the register is found by name only, and the folder name
-						// settles the choice. Each candidate register's folder is looked up in the
-						// folder list, and the first folder whose Name equals folderDescription
-						// wins.
+						// With id 0, or an id that picks out no register of that name, the register
+						// is found by name only, and the folder name settles the choice. Each
+						// candidate register's folder is looked up in the folder list, and the first
+						// folder whose Name equals folderDescription wins.
 						var returnValues = Register.Where(reg => reg.Name == registerDescription)
 							.Select(reg => reg.Folder).ToList();
 

@@ -150,8 +150,15 @@ namespace Torderel.PeldeRel.DQTool
                     Console.WriteLine("  " + string.Join(" | ", row.ItemArray));
                 }
                 Console.WriteLine("Vorbelegung: " + host.GetPreallocationData(plugIn, document, arguments[2], changedProperty, filledControls));
-                host.ProvideProposedData(plugIn, document, filledControls);
-                Console.WriteLine("Vorschlag:   " + string.Join(", ", document.Validation.ProposedData.Select(item => item.Key + "=" + item.Value)));
+                try
+                {
+                    host.ProvideProposedData(plugIn, document, filledControls);
+                    Console.WriteLine("Vorschlag:   " + string.Join(", ", document.Validation.ProposedData.Select(item => item.Key + "=" + item.Value)));
+                }
+                catch (KeyNotFoundException exception)
+                {
+                    Console.WriteLine("Kein Vorschlag, eine Auswahl fehlt: " + exception.Message);
+                }
             }
             return 0;
         }
