@@ -1,7 +1,7 @@
 /*
- * Defines the operation codes for the data-access and status-data-provider modules, which label
+ * Defines the operation codes for the modules of the Status plug-in, which label
  * recorder scopes and recorded errors. Each module class turns a small per-operation number into
- * an OPCode. That code also carries the business domain, two fixed numbers shared by both classes
+ * an OPCode. That code also carries the business domain, two fixed numbers shared by all classes
  * and the class's own module value, so equal numbers in different classes stay distinct.
  */
 using Torderel.PeldeRel.Shared.Interfaces.Recorder.Implementation;
