@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using Torderel.PeldeRel.Shared.Interfaces;
 using Torderel.PeldeRel.Shared.Interfaces.Services;
-using TORDEREL.DMS.Saperion;
 
 namespace Torderel.PeldeRel.Shared.Saperion.Interfaces.Data
 {
@@ -39,10 +38,9 @@ namespace Torderel.PeldeRel.Shared.Saperion.Interfaces.Data
                     return false;
             }
             int last;
-            using (SqlConnection connection = new SqlConnection(DmsDatabase.ConnectionString))
+            using (SqlConnection connection = DmsDatabase.Open())
             using (SqlCommand command = new SqlCommand(query, connection))
             {
-                connection.Open();
                 object maximum = command.ExecuteScalar();
                 last = maximum is DBNull ? 0 : Convert.ToInt32(maximum);
             }
@@ -59,25 +57,6 @@ namespace Torderel.PeldeRel.Shared.Saperion.Interfaces.Data
             _lastNumbers[table] = last;
             numbers = result;
             return true;
-        }
-    }
-}
-
-namespace Torderel.PeldeRel.Shared.Interfaces.Services
-{
-    /// <summary>The DMS database: [TORDEREL Database] Database = "DATABASE=server\database".</summary>
-    public static class DmsDatabase
-    {
-        public static string ConnectionString
-        {
-            get
-            {
-                string setting = DMS.Application.ReadString("TORDEREL Database", "Database", "DATABASE=127.0.0.1,14330\\DMS");
-                string serverAndDatabase = setting.Substring(setting.IndexOf('=') + 1);
-                int separator = serverAndDatabase.LastIndexOf('\\');
-                return string.Format("Data Source={0};Initial Catalog={1};User ID=sa;Password=sa;Pooling=false",
-                    serverAndDatabase.Substring(0, separator), serverAndDatabase.Substring(separator + 1));
-            }
         }
     }
 }
