@@ -118,8 +118,15 @@ namespace DMSStammdatenNorvoVio.Presentation
                 }
                 else
                 {
-                    // The edited entry is taken out of the list first so the duplicate check below
-                    // does not match it against itself.
+                    // Compares the text box value with every other entry before anything changes;
+                    // only another entry with the same advisor triggers DMS91001.
+                    if (DataTransferOptions.Ausnahmelisten.Exists(x => x != AusnahmeListe && x.Berater == BeraterTextBox.Text))
+                    {
+                        MessageManager.Show<MessageResult>("DMS91001");
+                        close = false;
+                        return;
+                    }
+
                     List<AusnahmeListe> ausnahmelisten = DataTransferOptions.Ausnahmelisten.Where(x => x == AusnahmeListe).ToList();
 
                     if (ausnahmelisten.Count > 0)
@@ -132,15 +139,6 @@ namespace DMSStammdatenNorvoVio.Presentation
                     AusnahmeListe.Berater = BeraterTextBox.Text;
                     AusnahmeListe.Werte = WerteTextBox.Text;
                     AusnahmeListe.Typ = typ;
-
-                    // Compares the text box value with every remaining entry; only another entry
-                    // with the same advisor triggers DMS91001.
-                    if (DataTransferOptions.Ausnahmelisten.Exists(x => x.Berater == BeraterTextBox.Text))
-                    {
-                        MessageManager.Show<MessageResult>("DMS91001");
-                        close = false;
-                        return;
-                    }
 
                     DataTransferOptions.Ausnahmelisten.Add(AusnahmeListe);
                 }

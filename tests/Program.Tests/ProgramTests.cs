@@ -99,17 +99,30 @@ namespace Program.Tests
             ((RadioButton)Find(application, "Berater_MDTButton")).PerformClick();
             bool refusedDialogStayedOpen = false;
 
-            AddInDialog(application, "4711", dialog => dialog.Visible);
-            AddInDialog(application, "4711", dialog =>
-            {
-                refusedDialogStayedOpen = dialog.Visible;
-                ((Button)dialog.Controls.Find("AbbrechenButton", true)[0]).PerformClick();
-                return true;
-            });
+            InDialog(application, "HinzufügenButton", "4711", dialog => { });
+            InDialog(application, "HinzufügenButton", "4711", dialog => refusedDialogStayedOpen = CloseWithCancel(dialog));
 
             Assert.Equal(new[] { "DMS91001" }, _messagesShown);
             Assert.True(refusedDialogStayedOpen);
             Assert.Equal(new[] { "4711" }, Options(application).Ausnahmelisten.Select(liste => liste.Berater));
+        }
+
+        [Fact]
+        public void ARefusedEditKeepsTheEntry()
+        {
+            Execute("INSERT INTO N_STAMMDATEN_AUSNAHMELISTEN (SYSROWID, BERATER_NR, TYP) VALUES ('a1', '4711', 'Einschlussliste'), ('a2', '4712', 'Ausschlussliste')");
+            MessageManager.Answer = id => { _messagesShown.Add(id); return MessageResult.OK; };
+            ShellApplication application = StartProgram();
+            var grid = (DataGridView)Find(application, "BeraterMandantExtendedGrid");
+            grid.ClearSelection();
+            grid.Rows[1].Selected = true;
+            bool refusedDialogStayedOpen = false;
+
+            InDialog(application, "BearbeitenButton", "4711", dialog => refusedDialogStayedOpen = CloseWithCancel(dialog));
+
+            Assert.Equal(new[] { "DMS91001" }, _messagesShown);
+            Assert.True(refusedDialogStayedOpen);
+            Assert.Equal(new[] { "4711", "4712" }, Options(application).Ausnahmelisten.Select(liste => liste.Berater).OrderBy(berater => berater));
         }
 
         /// <summary>Starts the program as its Main does and shows its window.</summary>
@@ -123,9 +136,9 @@ namespace Program.Tests
             return application;
         }
 
-        /// <summary>Clicks Add on the Allgemein page; in the modal edit dialog enters the adviser and presses OK,
-        /// then hands the dialog to afterOk, which closes it or answers true when it closed by itself.</summary>
-        private static void AddInDialog(ShellApplication application, string berater, Func<Form, bool> afterOk)
+        /// <summary>Clicks the button of the Allgemein page; in the modal edit dialog that opens, enters the adviser,
+        /// presses OK and then hands the dialog to afterOk.</summary>
+        private static void InDialog(ShellApplication application, string button, string berater, Action<Form> afterOk)
         {
             EventHandler onIdle = null;
             Form seen = null;
@@ -143,8 +156,16 @@ namespace Program.Tests
                 afterOk(dialog);
             };
             Application.Idle += onIdle;
-            Click(application, "HinzufügenButton");
+            Click(application, button);
             Application.Idle -= onIdle;
+        }
+
+        /// <summary>Answers whether the dialog was still open, and closes it with its cancel button.</summary>
+        private static bool CloseWithCancel(Form dialog)
+        {
+            bool open = dialog.Visible;
+            ((Button)dialog.Controls.Find("AbbrechenButton", true)[0]).PerformClick();
+            return open;
         }
 
         private static DataTransferOptions Options(ShellApplication application)
