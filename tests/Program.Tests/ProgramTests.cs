@@ -63,6 +63,7 @@ namespace Program.Tests
             ShellApplication first = StartProgram();
             Click(first, "nextButton");
             Click(first, "nextButton");
+            PumpUntil(() => Find(first, "KundenBox").DataBindings.Count > 0);
             ((CheckBox)Find(first, "KundenBox")).Checked = true;
             while (Find(first, "nextButton").Enabled)
             {
@@ -70,6 +71,7 @@ namespace Program.Tests
             }
             Click(first, "finishButton");
             Click(first, "finishButton");
+            PumpUntil(() => first.Shell.IsDisposed);
             Assert.True(first.Shell.IsDisposed);
 
             ShellApplication second = StartProgram();
@@ -132,8 +134,18 @@ namespace Program.Tests
             application.LoadPlugIns("DMSStammdatenNorvoVio.CommonServices", "DMSStammdatenNorvoVio.Presentation");
             application.Start<MainWorkItem>();
             application.Shell.Show();
-            Application.DoEvents();
+            PumpUntil(() => application.Shell.Controls.Find("nextButton", true).Any());
             return application;
+        }
+
+        /// <summary>Lets the window handle its messages until the condition holds (at most ten seconds).</summary>
+        private static void PumpUntil(Func<bool> condition)
+        {
+            for (int waited = 0; !condition() && waited < 10000; waited += 20)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
         }
 
         /// <summary>Clicks the button of the Allgemein page; in the modal edit dialog that opens, enters the adviser,
@@ -144,7 +156,7 @@ namespace Program.Tests
             Form seen = null;
             onIdle = (sender, e) =>
             {
-                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.Controls.Find("BeraterTextBox", true).Any());
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.Visible && form.Controls.Find("BeraterTextBox", true).Any());
                 if (dialog == null || dialog == seen)
                 {
                     return;
