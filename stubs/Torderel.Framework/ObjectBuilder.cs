@@ -127,7 +127,21 @@ namespace Torderel.Framework.ObjectBuilder
             {
                 return workItem;
             }
-            return workItem.Services.Get(type, true);
+            // A work item's interface that no service answers names the work item of that type below.
+            return workItem.Services.Get(type, false) ?? WorkItemBelow(workItem, type) ?? workItem.Services.Get(type, true);
+        }
+
+        private static WorkItem WorkItemBelow(WorkItem workItem, Type type)
+        {
+            foreach (WorkItem child in workItem.WorkItems)
+            {
+                WorkItem found = type.IsInstanceOfType(child) ? child : WorkItemBelow(child, type);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
         }
     }
 }

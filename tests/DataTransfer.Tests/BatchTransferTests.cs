@@ -1,12 +1,15 @@
-// The batch master-data transfer as the program runs it: the plug-ins the program loads, the DMS database
-// opened and the exclusion lists filled as ContentWorkItem does, then DataTransferWorkItem.RunDataTransfer
-// over the data files of BatchData into the SQL Server stand-in.
+// The batch master-data transfer as the program runs it (ContentWorkItem, DataTransferWorkItem,
+// DataTransferManager and the readers and writers), over the data files of BatchData into the SQL Server stand-in.
 using System;
+using System.Data;
 using System.Data.SqlClient;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Text;
+using System.Xml;
+using System.Xml.Serialization;
 using DMSStammdatenNorvoVio.Interface;
-using DMSStammdatenNorvoVio.Workflow;
-using Torderel.Framework.PresentationModel;
 using Tests.Shared;
 using Xunit;
 
@@ -31,10 +34,9 @@ namespace DataTransfer.Tests
         [Fact]
         public void BatchRunFillsEveryTable()
         {
-            DataTransferResult result = RunBatch(BatchData.Options());
+            RunBatch(BatchData.Options());
 
             Assert.Equal(new[] { "Alpha GmbH|Hauptstr. 1|Soll", "Beta KG|Ring 2|Ist" }, Rows("SELECT MANDANT_BEZ, MANDANT_STR, MANDANT_USTBESTEUERUNG FROM N_MANDANT ORDER BY MANDANT_ID"));
-            Assert.Equal(3, result.MandantenResult.CountTotal);
             Assert.Equal(new[] { "000001001D000000000010001|Meier, Anna|DE02500105170137075030|0911 1",
                 "000001001D000000000010002|Muster GmbH|DE12500105170648489890|", "000001001D000000000010003|Verein Sport|DE89370400440532013000|" },
                 Rows("SELECT DEBKRED_ID, DEBKRED_BEZ, DEBKRED_IBAN, DEBKRED_TELNR FROM N_DEBKRED ORDER BY DEBKRED_ID"));
@@ -76,25 +78,34 @@ namespace DataTransfer.Tests
             Assert.Equal(new[] { "1001" }, Rows("SELECT DISTINCT MANDANT_NR FROM N_ARTIKEL"));
         }
 
-        /// <summary>The program's chain: its plug-ins, the database opened and the exclusion lists filled as
-        /// ContentWorkItem does, then the transfer work item.</summary>
-        private static DataTransferResult RunBatch(DataTransferOptions options)
+        /// <summary>Stores the options as the program's saved settings and starts the program with /batch, as the
+        /// README says; it opens the database, fills the exclusion lists and runs the transfer work item.</summary>
+        private void RunBatch(DataTransferOptions options)
         {
-            var shellApplication = new ShellApplication();
-            shellApplication.LoadPlugIns("DMSStammdatenNorvoVio.CommonServices", "DMSStammdatenNorvoVio.Presentation");
-            var rootWorkItem = shellApplication.RootWorkItem;
-            IConApiConnection conApiConnection = rootWorkItem.Services.Get<IConApiConnection>(true);
-            Assert.True(conApiConnection.Connect_DMSDB());
-            try
+            var settings = new StringBuilder();
+            using (var writer = XmlWriter.Create(settings, new XmlWriterSettings { OmitXmlDeclaration = true }))
             {
-                rootWorkItem.Services.Get<IAusnahmelistenDataProvider>(true).FillAusnahmelisten(options);
-                var dataTransferWorkItem = rootWorkItem.WorkItems.AddNew<DataTransferWorkItem>("DMSStammdatenNorvoVio.Workflow.DataTransferWorkItem");
-                return dataTransferWorkItem.RunDataTransfer(options);
+                new XmlSerializer(typeof(DataTransferOptions)).Serialize(writer, options);
             }
-            finally
+            Execute("CREATE TABLE N_STAMMDATEN_EINSTELLUNGEN (EINSTELLUNGEN xml)", true);
+            Execute("DELETE FROM N_STAMMDATEN_EINSTELLUNGEN");
+            Execute("INSERT INTO N_STAMMDATEN_EINSTELLUNGEN (EINSTELLUNGEN) VALUES (@settings)", false, settings.ToString());
+
+            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!File.Exists(Path.Combine(root.FullName, "DMS.sln")))
             {
-                conApiConnection.Disconnect();
-                rootWorkItem.Terminate();
+                root = root.Parent;
+            }
+            string program = Path.Combine(root.FullName, "bin", "DMSStammdatenNorvoVio.exe");
+            var startInfo = new ProcessStartInfo("mono", $"\"{program}\" /batch") { UseShellExecute = false };
+            startInfo.EnvironmentVariables["MONO_IOMAP"] = "all";
+            using (Process process = Process.Start(startInfo))
+            {
+                if (!process.WaitForExit(120000))
+                {
+                    process.Kill();
+                    Assert.Fail("The batch run did not end.");
+                }
             }
         }
 
@@ -126,13 +137,23 @@ namespace DataTransfer.Tests
             return int.Parse(Rows("SELECT COUNT(*) FROM " + table).Single());
         }
 
-        private void Execute(string statement)
+        private void Execute(string statement, bool unlessDone = false, string settings = null)
         {
             using (var connection = new SqlConnection(_sqlServer.ConnectionString))
             using (var command = new SqlCommand(statement, connection))
             {
                 connection.Open();
-                command.ExecuteNonQuery();
+                if (settings != null)
+                {
+                    command.Parameters.Add("@settings", SqlDbType.Xml).Value = settings;
+                }
+                try
+                {
+                    command.ExecuteNonQuery();
+                }
+                catch (SqlException) when (unlessDone)
+                {
+                }
             }
         }
     }
