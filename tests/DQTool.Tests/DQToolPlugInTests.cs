@@ -20,7 +20,7 @@ namespace DQTool.Tests
         }
 
         [Fact]
-        public void ArpReportsEachFaultKindWithItsProposalOrErrorTextAndNothingForTheCorrectDocument()
+        public void ArpReportsEachFaultKindInEachPackageWithItsProposalOrErrorTextAndNothingForTheCorrectDocument()
         {
             using (PlugInRun run = new PlugInRun("ARP", "ARP.sql"))
             {
@@ -30,11 +30,21 @@ namespace DQTool.Tests
                     "I_ARCHIV/2 Ordner-ID und Ordnerbezeichnung passen nicht zusammen: AutomaticCorrection ARP_ORDNER_BEZ=Haushalt, ARP_ORDNER_ID=11",
                     "I_ARCHIV/3 Register-ID und Registerbezeichnung passen nicht zusammen + Register ohne gültigen Ordner: AutomaticCorrection ARP_REGISTER_BEZ=Rechnungen, ARP_REGISTER_ID=101",
                     "I_ARCHIV/4 Register ohne gültigen Ordner: UserInteraction ARP_BEREICH_BEZ=Verwaltung, ARP_BEREICH_ID=1 "
-                        + "Der Ordner \"Personal\" ist im Bereich \"Verwaltung\" mit dem Register \"Altregister\" nicht eindeutig zu finden."
-                }, run.Documents.Take(4).Select(Describe));
-                DQToolDocumentResult deadFolder = run.Documents.Skip(4).Single();
-                Assert.Equal(new[] { "I_ARCHIV", "5", "Ordner ohne gültigen Bereich" }, new[] { deadFolder.DDCName, deadFolder.XXSysId.ToString(), deadFolder.IssueKeys.Single() });
+                        + "Der Ordner \"Personal\" ist im Bereich \"Verwaltung\" mit dem Register \"Altregister\" nicht eindeutig zu finden.",
+                    "I_ARCHIV/7 Bereich-ID und Bereichsbezeichnung passen nicht zusammen: AutomaticCorrection ARP_BEREICH_BEZ=Verwaltung, ARP_BEREICH_ID=1"
+                }, run.Documents.Where(document => document.XXSysId != 5).Select(Describe));
+                DQToolDocumentResult deadFolder = run.Document("I_ARCHIV", 5);
+                Assert.Equal("Ordner ohne gültigen Bereich", deadFolder.IssueKeys.Single());
                 Assert.Equal("Der Ordner \"Altordner\" ist im Bereich \"Verwaltung\" mit dem Register \"\" nicht eindeutig zu finden.", deadFolder.Validation.ErrorText);
+            }
+        }
+
+        [Fact]
+        public void ArpChecksNothingWhileTheFilingPlanHasNoArea()
+        {
+            using (PlugInRun run = new PlugInRun("ARP", "Status.sql"))
+            {
+                Assert.Empty(run.Documents);
             }
         }
 
