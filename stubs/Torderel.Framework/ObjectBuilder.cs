@@ -115,8 +115,8 @@ namespace Torderel.Framework.ObjectBuilder
             }
         }
 
-        /// <summary>A work item type asks for the work item itself; anything else is a service or, with
-        /// [CreateNew], a newly built object.</summary>
+        /// <summary>A work item type asks for the work item itself; anything else is a service, else a work item
+        /// of that type in the work item tree, or, with [CreateNew], a newly built object.</summary>
         private static object Resolve(Type type, bool createNew, WorkItem workItem)
         {
             if (createNew)
@@ -127,7 +127,18 @@ namespace Torderel.Framework.ObjectBuilder
             {
                 return workItem;
             }
-            return workItem.Services.Get(type, true);
+            WorkItem root = workItem;
+            while (root.Parent != null)
+            {
+                root = root.Parent;
+            }
+            return workItem.Services.Get(type, false) ?? FindWorkItem(root, type)
+                ?? throw new InvalidOperationException("Service " + type.FullName + " is not available.");
+        }
+
+        private static object FindWorkItem(WorkItem parent, Type type)
+        {
+            return type.IsInstanceOfType(parent) ? parent : parent.WorkItems.Select(child => FindWorkItem(child, type)).FirstOrDefault(found => found != null);
         }
     }
 }
