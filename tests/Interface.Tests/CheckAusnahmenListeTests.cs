@@ -1,5 +1,4 @@
-using System;
-using System.Collections.Generic;
+using DMSStammdatenNorvoVio.Data;
 using DMSStammdatenNorvoVio.Interface;
 using Xunit;
 
@@ -7,28 +6,11 @@ namespace Interface.Tests
 {
     public class CheckAusnahmenListeTests
     {
-        private class TestMandant : IMandant
-        {
-            public string MandantBez { get; set; }
-            public string MandantID { get; set; }
-            public string MandantNr { get; set; }
-            public string MandantOrt { get; set; }
-            public string MandantPLZ { get; set; }
-            public string MandantStr { get; set; }
-            public string BeraterNr { get; set; }
-            public Guid MandantGuid { get; set; }
-            public int Jahr { get; set; }
-            public string MandantNrRewe { get; set; }
-            public int LaengeSachKtoNr { get; set; }
-            public string UStBesteuerung { get; set; }
-            public string WjBeginn { get; set; }
-        }
-
         private static bool Check(string beraterNr, string mandantNr, bool useMandantZmsdNr, params AusnahmeListe[] listen)
         {
             var options = new DataTransferOptions { UseMandantZmsdNr = useMandantZmsdNr };
             options.Ausnahmelisten.AddRange(listen);
-            return new CheckAusnahmenListe().CheckAusnahmenliste(new TestMandant { BeraterNr = beraterNr, MandantNr = mandantNr }, options);
+            return new CheckAusnahmenListe().CheckAusnahmenliste(new Mandant { BeraterNr = beraterNr, MandantNr = mandantNr }, options);
         }
 
         private static AusnahmeListe Liste(string berater, string typ, string werte)
