@@ -1062,7 +1062,7 @@ namespace Torderel.PeldeRel.DocTrayPlugIn.Workflow
       {
         if (!string.IsNullOrEmpty(occasion.Shortname))
         {
-          propertyList.Add("EREIGNIS_KÜRZEL", occasion.Description);
+          propertyList.Add("EREIGNIS_KÜRZEL", occasion.Shortname);
         }
 
         if (!string.IsNullOrEmpty(occasion.Year))

@@ -107,6 +107,7 @@ namespace DocTray.Tests
             _presentation.SelectedOrdner = "10";
             _presentation.SelectedRegister = "100";
             _presentation.SelectedPerson = "P1";
+            _presentation.SelectedOccasion = "1";
             _presentation.Topic = "Vorstandssitzung";
             _presentation.DocumentDate = new DateTime(2026, 3, 1);
             _presentation.ReminderDate = DateTime.Today.AddDays(7);
@@ -122,6 +123,7 @@ namespace DocTray.Tests
             Assert.Equal("K-0815", row["PERSON_KENNUMMER"]);
             Assert.Equal("Landesverband Nord", row["MANDANT_BEZ"]);
             Assert.Equal("Vorstandssitzung", row["BETREFF"]);
+            Assert.Equal("MV26", row["EREIGNIS_KÜRZEL"]);
             Assert.Equal(new DateTime(2026, 3, 1), row["DOKU_DATUM"]);
             Assert.Equal(DateTime.Today.AddDays(7), row["WV_DATUM"]);
             Assert.Equal(1, row["WV_CHECK"]);
