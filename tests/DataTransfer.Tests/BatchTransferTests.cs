@@ -57,7 +57,7 @@ namespace DataTransfer.Tests
         {
             RunBatch(BatchData.Options());
             DateTime firstMark = Timestamp();
-            _data.WritePartners("Schulze", "Umbenannt GmbH", DateTime.Now.AddMinutes(1), new DateTime(2020, 1, 1));
+            _data.ChangePartners();
 
             RunBatch(BatchData.Options());
 
@@ -91,12 +91,7 @@ namespace DataTransfer.Tests
             Execute("DELETE FROM N_STAMMDATEN_EINSTELLUNGEN");
             Execute("INSERT INTO N_STAMMDATEN_EINSTELLUNGEN (EINSTELLUNGEN) VALUES (@settings)", false, settings.ToString());
 
-            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (!File.Exists(Path.Combine(root.FullName, "DMS.sln")))
-            {
-                root = root.Parent;
-            }
-            string program = Path.Combine(root.FullName, "bin", "DMSStammdatenNorvoVio.exe");
+            string program = Path.Combine(_data.Root, "bin", "DMSStammdatenNorvoVio.exe");
             var startInfo = new ProcessStartInfo("mono", $"\"{program}\" /batch") { UseShellExecute = false };
             startInfo.EnvironmentVariables["MONO_IOMAP"] = "all";
             using (Process process = Process.Start(startInfo))
