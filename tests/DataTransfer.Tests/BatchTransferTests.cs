@@ -67,6 +67,32 @@ namespace DataTransfer.Tests
         }
 
         [Fact]
+        public void SinglePartnerRunTransfersOnlyThatPartner()
+        {
+            DataTransferOptions options = BatchData.Options();
+            options.MandantGuid = BatchData.Alpha;
+            options.GeschaeftspartnerGuid = new Guid("11111111-0000-0000-0000-000000000002");
+
+            RunBatch(options);
+
+            Assert.Equal(new[] { "000001001D000000000010002|Muster GmbH" }, Rows("SELECT DEBKRED_ID, DEBKRED_BEZ FROM N_DEBKRED"));
+            Assert.Equal(1, Count("N_DEBKRED_KONTO"));
+        }
+
+        [Fact]
+        public void CompactRunWritesThePartnersWithoutBankAccounts()
+        {
+            DataTransferOptions options = BatchData.Options();
+            options.GeschaeftspartnerKompakt = true;
+
+            RunBatch(options);
+
+            Assert.Equal(new[] { "000001001D000000000010001|Anna Meier|D|DE|123456789", "000001001D000000000010002|Muster GmbH|D||",
+                "000001001D000000000010003|Verein Sport|D||" }, Rows("SELECT DEBKRED_ID, DEBKRED_BEZ, DEBKRED_SATZART, DEBKRED_EGLAND, DEBKRED_EGUSTID FROM N_DEBKRED ORDER BY DEBKRED_ID"));
+            Assert.Equal(0, Count("N_DEBKRED_KONTO"));
+        }
+
+        [Fact]
         public void ExclusionListKeepsItsClientOut()
         {
             Execute("INSERT INTO N_STAMMDATEN_AUSNAHMELISTEN (SYSROWID, BERATER_NR, TYP) VALUES ('list-1', '4711', 'Ausschlussliste')");
