@@ -256,9 +256,14 @@ namespace DMSStammdatenNorvoVio.Presentation
                     Dispose();
                     return;
                 }
-                if (Environment.UserInteractive)
+                // Mono reports no process as interactive (Environment.UserInteractive is always false
+                // there), so under Mono the form is always shown.
+                if (Environment.UserInteractive || Type.GetType("Mono.Runtime") != null)
                 {
                     Tracer.Verbose(Namespace.TraceCategory, "WaitForm.ShowDialog", new object[0]);
+                    // The .NET message loop installs this context itself; Mono's does not, and
+                    // OnWaitFormShown waits for it.
+                    SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
                     WaitForm.ShowDialog();
                 }
                 else
