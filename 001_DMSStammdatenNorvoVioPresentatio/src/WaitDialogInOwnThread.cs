@@ -256,14 +256,9 @@ namespace DMSStammdatenNorvoVio.Presentation
                     Dispose();
                     return;
                 }
-                // Mono reports no process as interactive (Environment.UserInteractive is always false
-                // there), so under Mono the form is always shown.
-                if (Environment.UserInteractive || Type.GetType("Mono.Runtime") != null)
+                if (Environment.UserInteractive)
                 {
                     Tracer.Verbose(Namespace.TraceCategory, "WaitForm.ShowDialog", new object[0]);
-                    // The .NET message loop installs this context itself; Mono's does not, and
-                    // OnWaitFormShown waits for it.
-                    SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
                     WaitForm.ShowDialog();
                 }
                 else
