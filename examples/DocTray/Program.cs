@@ -1,6 +1,6 @@
 // Example: does the DocTray host's part for the association index mask (009) and no more. It loads the plug-in,
 // gets its index-mask provider through the framework's work-item manager, shows the mask for one tray document
-// (a text file made here) in a window and archives the document when Archive is pressed.
+// (a text file made here) in a window and archives the document when Archive is pressed, once: an archived document is no longer offered.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -47,6 +47,7 @@ static class Program
         archive.Click += (sender, e) =>
         {
             bool archived = provider.Archive(new List<ITrayDocument> { document }).Count > 0;
+            archive.Enabled = !archived;
             status.Text = (archived ? "Archiviert: " : "Nicht archiviert: ") + document.Name + " " + string.Join(" ", messages.Messages);
         };
         window.FormClosed += (sender, e) => ((WorkItem)provider).Terminate();

@@ -142,10 +142,21 @@ static class Rewriter
     public static List<Token> Rewrite(List<Token> statement)
     {
         var result = new List<Token>();
+        // IFNULL's result has no collation of its own: it gets the columns' NOCASE, as SQL Server compares ISNULL's.
+        var isNullDepths = new Stack<int>();
+        var depth = 0;
         for (var i = 0; i < statement.Count; i++)
         {
             var token = statement[i];
-            if (token.Is("ISNULL") && Next(statement, i).IsSymbol("(")) { result.Add(new Token(TokenKind.Word, "IFNULL")); continue; }
+            if (token.Is("ISNULL") && Next(statement, i).IsSymbol("(")) { result.Add(new Token(TokenKind.Word, "IFNULL")); isNullDepths.Push(depth); continue; }
+            depth += token.IsSymbol("(") ? 1 : token.IsSymbol(")") ? -1 : 0;
+            if (token.IsSymbol(")") && isNullDepths.Count > 0 && isNullDepths.Peek() == depth)
+            {
+                isNullDepths.Pop();
+                result.Add(token);
+                result.AddRange(Tokenize("COLLATE NOCASE"));
+                continue;
+            }
             if (token.IsName && token.Text.Equals("dbo", StringComparison.OrdinalIgnoreCase) && Next(statement, i).IsSymbol(".")) { i++; continue; }
             if (token.IsName && token.Text.Equals("sys", StringComparison.OrdinalIgnoreCase) && Next(statement, i).IsSymbol(".") && Next(statement, i + 1).IsName
                 && Next(statement, i + 1).Text.Equals("tables", StringComparison.OrdinalIgnoreCase))

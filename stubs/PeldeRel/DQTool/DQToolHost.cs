@@ -114,20 +114,19 @@ namespace Torderel.PeldeRel.DQTool
         }
 
         /// <summary>
-        /// Torderel.PeldeRel.DQTool.exe [/connection:text] plug-in-assembly [table/XXSYSID property [KEY=VALUE ...]]:
+        /// Torderel.PeldeRel.DQTool.exe plug-in-assembly [table/XXSYSID property [KEY=VALUE ...]]:
         /// runs the plug-in and prints its issues; for one document and property also the choice list, the pre-fill
         /// value of the last KEY given, and the proposal made from the KEY=VALUE choices.
         /// </summary>
         public static int Main(string[] args)
         {
-            string connectionString = args.Where(arg => arg.StartsWith("/connection:")).Select(arg => arg.Substring(12)).FirstOrDefault() ?? DmsDatabase.ConnectionString;
-            string[] arguments = args.Where(arg => !arg.StartsWith("/connection:")).ToArray();
+            string[] arguments = args;
             if (arguments.Length == 0)
             {
-                Console.Error.WriteLine("Aufruf: Torderel.PeldeRel.DQTool.exe [/connection:Verbindung] PlugIn-Assembly [Tabelle/XXSYSID Eigenschaft [FELD=Wert ...]]");
+                Console.Error.WriteLine("Aufruf: Torderel.PeldeRel.DQTool.exe PlugIn-Assembly [Tabelle/XXSYSID Eigenschaft [FELD=Wert ...]]");
                 return 2;
             }
-            using (DQToolHost host = new DQToolHost(connectionString))
+            using (DQToolHost host = new DQToolHost(DmsDatabase.ConnectionString))
             {
                 IDQToolPlugIn plugIn = host.Run(arguments[0]);
                 host.PrintIssueDocuments(plugIn, Console.Out);
