@@ -120,35 +120,34 @@ namespace Torderel.PeldeRel.DQTool
         /// </summary>
         public static int Main(string[] args)
         {
-            string[] arguments = args;
-            if (arguments.Length == 0)
+            if (args.Length == 0)
             {
                 Console.Error.WriteLine("Aufruf: Torderel.PeldeRel.DQTool.exe PlugIn-Assembly [Tabelle/XXSYSID Eigenschaft [FELD=Wert ...]]");
                 return 2;
             }
             using (DQToolHost host = new DQToolHost(DmsDatabase.ConnectionString))
             {
-                IDQToolPlugIn plugIn = host.Run(arguments[0]);
+                IDQToolPlugIn plugIn = host.Run(args[0]);
                 host.PrintIssueDocuments(plugIn, Console.Out);
-                if (arguments.Length < 3)
+                if (args.Length < 3)
                 {
                     return 0;
                 }
-                DQToolDocumentResult document = host.IssueDocuments.GetDocumentResult(plugIn.PlugInId, arguments[1]);
+                DQToolDocumentResult document = host.IssueDocuments.GetDocumentResult(plugIn.PlugInId, args[1]);
                 if (document == null)
                 {
-                    Console.Error.WriteLine("Kein Dokument mit Befund: " + arguments[1]);
+                    Console.Error.WriteLine("Kein Dokument mit Befund: " + args[1]);
                     return 1;
                 }
-                Dictionary<string, string> filledControls = arguments.Skip(3).Select(arg => arg.Split(new[] { '=' }, 2)).ToDictionary(pair => pair[0], pair => pair[1]);
-                string changedProperty = arguments.Skip(3).Select(arg => arg.Split('=')[0]).LastOrDefault();
-                DataSet choices = host.ProvideDmsData(plugIn, document, arguments[2], changedProperty, new Dictionary<string, string>(filledControls));
-                Console.WriteLine("Auswahl {0}:", arguments[2]);
+                Dictionary<string, string> filledControls = args.Skip(3).Select(arg => arg.Split(new[] { '=' }, 2)).ToDictionary(pair => pair[0], pair => pair[1]);
+                string changedProperty = args.Skip(3).Select(arg => arg.Split('=')[0]).LastOrDefault();
+                DataSet choices = host.ProvideDmsData(plugIn, document, args[2], changedProperty, new Dictionary<string, string>(filledControls));
+                Console.WriteLine("Auswahl {0}:", args[2]);
                 foreach (DataRow row in choices?.Tables[0].Rows.Cast<DataRow>() ?? Enumerable.Empty<DataRow>())
                 {
                     Console.WriteLine("  " + string.Join(" | ", row.ItemArray));
                 }
-                Console.WriteLine("Vorbelegung: " + host.GetPreallocationData(plugIn, document, arguments[2], changedProperty, filledControls));
+                Console.WriteLine("Vorbelegung: " + host.GetPreallocationData(plugIn, document, args[2], changedProperty, filledControls));
                 try
                 {
                     host.ProvideProposedData(plugIn, document, filledControls);
