@@ -1192,19 +1192,19 @@ namespace DMSStammdatenNorvoVio.Presentation
                 this.SyncContextWaitForm = SynchronizationContext.Current;
             }
 
+            // Signalled before a pending close, which disposes the handle, so a waiting thread
+            // wakes once the context exists.
+            if (this.WaitFormShownWaitHandle != null)
+            {
+                this.WaitFormShownWaitHandle.Set();
+            }
+
             if (this.closeRequested)
             {
                 // Carries out a Close that was requested before showing. Now that the context is
                 // set, it sends CloseForm, and since closeRequested is already true, the counter
                 // is not lowered again.
                 this.Close();
-            }
-
-            // Signalled last, so a waiting thread wakes only after the context exists and any
-            // pending close has run.
-            if (this.WaitFormShownWaitHandle != null)
-            {
-                this.WaitFormShownWaitHandle.Set();
             }
         }
 

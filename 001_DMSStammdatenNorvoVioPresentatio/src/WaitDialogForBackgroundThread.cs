@@ -62,7 +62,7 @@ namespace DMSStammdatenNorvoVio.Presentation
                 // an owner.
                 if (parentShellWorkspace != null && parentShellWorkspace.MainWindow != null && parentShellWorkspace.MainWindow.PlatformObject != null)
                 {
-                    form = (parentShellWorkspace.MainWindow.PlatformObject as Form);
+                    form = (parentShellWorkspace.MainWindow.PlatformObject as Form) ?? GetActiveForm();
                 }
                 else
                 {

@@ -26,6 +26,11 @@ namespace DMSStammdatenNorvoVio.Presentation
         /// </summary>
         private readonly bool topMost;
         private bool disableParentWorkspace;
+        /// <summary>
+        /// Whether Show disabled parentForm, so Close enables it again even if
+        /// DisableParentWorkspace changed in between.
+        /// </summary>
+        private bool parentFormDisabled;
         private Form parentForm = null;
         private Thread waitFormThread = null;
         /// <summary>
@@ -87,6 +92,7 @@ namespace DMSStammdatenNorvoVio.Presentation
                     if (disableParentWorkspace)
                     {
                         SetParentFormEnabled(parentForm, false);
+                        parentFormDisabled = true;
                     }
                     if (!CenterScreen)
                     {
@@ -225,9 +231,10 @@ namespace DMSStammdatenNorvoVio.Presentation
                 parentForm.Activated -= OnParentFormActivated;
                 if (!parentForm.IsDisposed)
                 {
-                    if (DisableParentWorkspace)
+                    if (parentFormDisabled)
                     {
                         SetParentFormEnabled(parentForm, true);
+                        parentFormDisabled = false;
                     }
                     if (ActivateParentFormOnClose)
                     {

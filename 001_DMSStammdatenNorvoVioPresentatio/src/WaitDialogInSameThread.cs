@@ -156,13 +156,14 @@ namespace DMSStammdatenNorvoVio.Presentation
                 {
                     SyncContextClient.Send(delegate (object av)
                     {
-                        if (!parentForm.IsDisposed)
+                        // OwnerForm outlives the end of the parent work item, which clears parentForm.
+                        if (OwnerForm != null && !OwnerForm.IsDisposed)
                         {
                             if (disableParentWorkspace)
                             {
-                                parentForm.Enabled = true;
+                                OwnerForm.Enabled = true;
                             }
-                            parentForm.Activate();
+                            OwnerForm.Activate();
                         }
                     }, null);
                 }

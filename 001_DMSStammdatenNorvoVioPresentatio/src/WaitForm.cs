@@ -68,6 +68,8 @@ namespace DMSStammdatenNorvoVio.Presentation
             {
                 IResourceDataManager resourceDataManager = (IResourceDataManager)parentWorkItem.Services.Get<IResourceDataManager>();
                 pictureBoxWaitSymbol.Image = (System.Drawing.Image)resourceDataManager.Get<System.Drawing.Bitmap>("Feedback.ModalDialogWorking_Image");
+                // Closes the form when the work item ends; Dispose detaches it again.
+                this.parentWorkItem.Terminated += OnParentWorkItemTerminated;
             }
 
             // Taken after the font assignment, so it includes any rescaling that assigning the
@@ -631,7 +633,7 @@ namespace DMSStammdatenNorvoVio.Presentation
                 default:
                     newHeight -= this.panelProgressBarSub.Height;
                     if (!this.showCancelButton)
-                        newHeight -= this.panelProgressBarSub.Bottom - this.buttonCancel.Top;
+                        newHeight -= this.buttonCancel.Top - this.panelProgressBarSub.Bottom;
                     break;
             }
             if (!this.showCancelButton)
@@ -690,11 +692,11 @@ namespace DMSStammdatenNorvoVio.Presentation
                 panelProgressBarLocation = new System.Drawing.Point(this.panelProgressBar.Location.X, this.panelProgressBar.Location.Y + diffHeightTextBoxStatusText);
             }
 
-            // With no main bar, a shown sub text takes the Y computed for the main bar panel;
+            // With no main bar, a shown sub text takes the main bar panel's Y, moved or not;
             // otherwise it follows the status text growth.
             if (this.showSubProgressText && this.progressStyle == ProgressStyle.None)
             {
-                textBoxSubStatusTextLocation = new System.Drawing.Point(this.textBoxSubStatusText.Location.X, panelProgressBarLocation.Y);
+                textBoxSubStatusTextLocation = new System.Drawing.Point(this.textBoxSubStatusText.Location.X, panelProgressBarLocation.IsEmpty ? this.panelProgressBar.Location.Y : panelProgressBarLocation.Y);
             }
             else if (diffHeightTextBoxStatusText > 0)
             {

@@ -203,8 +203,11 @@ namespace DMSStammdatenNorvoVio.Presentation
                             BeraterMandantExtendedGrid.BeginUpdate();
                         }
 
-                        // Removes only the entry at index 0 of the list.
-                        _contentManager.AusschlusslisteLöschen(0);
+                        // Empties the whole list, deleting from the end as ZMSDButton_Click does.
+                        while (DataTransferOptions.Ausnahmelisten.Count > 0)
+                        {
+                            _contentManager.AusschlusslisteLöschen(DataTransferOptions.Ausnahmelisten.Count - 1);
+                        }
                     }
                     catch (Exception ex)
                     {
@@ -245,7 +248,7 @@ namespace DMSStammdatenNorvoVio.Presentation
         /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
         private void ZMSDButton_Click(object sender, EventArgs e)
         {
-            // Mirrors Berater_MDTButton_Click, except that it empties the whole list.
+            // Mirrors Berater_MDTButton_Click.
             if(DataTransferOptions.Ausnahmelisten.Count > 0)
             {
                 if (MessageManager.Show<MessageResult>("DMS91003") == MessageResult.Yes)

@@ -68,8 +68,15 @@ namespace DMSStammdatenNorvoVio.Presentation
         private void UpdateLabels()
         {
             // The view has no designer controls, so clearing removes only labels from the previous
-            // run and keeps repeated updates from stacking them.
+            // run and keeps repeated updates from stacking them; they are disposed to free their
+            // handles.
+            Control[] labels = new Control[this.Controls.Count];
+            this.Controls.CopyTo(labels, 0);
             this.Controls.Clear();
+            foreach (Control label in labels)
+            {
+                label.Dispose();
+            }
 
             List<string> ausgabe = new List<string>();
 

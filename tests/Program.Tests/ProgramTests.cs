@@ -127,6 +127,19 @@ namespace Program.Tests
             Assert.Equal(new[] { "4711", "4712" }, Options(application).Ausnahmelisten.Select(liste => liste.Berater).OrderBy(berater => berater));
         }
 
+        [Fact]
+        public void TheTransferWaitDialogClosesWhenItsWorkItemEnds()
+        {
+            var root = ShellApplication.CreateRootWorkItem();
+            root.Services.Get<IPlugInManager>(true).LoadPlugIn("DMSStammdatenNorvoVio.Presentation");
+            var transfer = root.WorkItems.AddNew<UIWorkItem>("transfer");
+            IWaitDialog waitDialog = root.Services.Get<IWaitDialogManager>(true).CreateWaitDialogInOwnThreadIndeterminateShowSubStatusText(transfer, true, false, null, "Stammdatenübernahme", false);
+
+            transfer.Terminate();
+
+            Assert.True(((Form)waitDialog.PlatformObject).IsDisposed);
+        }
+
         /// <summary>Starts the program as its Main does and shows its window.</summary>
         private static ShellApplication StartProgram()
         {
