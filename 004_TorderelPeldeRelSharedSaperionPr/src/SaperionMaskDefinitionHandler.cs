@@ -90,10 +90,8 @@ namespace Torderel.PeldeRel.Shared.Saperion.Presentation
                             scope.RecordInformation("Iterating over the nodelist - nodes found: {0}", nodeList.Count);
                             foreach (XmlNode xmlNode in nodeList)
                             {
-                                // This is string.Contains on the constant, so a field passes when
-                                // its fName text equals the constant or is any part of it, for
-                                // example "BEZ".
-                                if (FieldWhiteList.Contains(xmlNode.InnerText))
+                                // A field passes only when its fName text equals the constant.
+                                if (FieldWhiteList == xmlNode.InnerText)
                                 {
                                     // Passes the enclosing NewFeld element, because ConvertField
                                     // reads fName as a child of the node it is given.

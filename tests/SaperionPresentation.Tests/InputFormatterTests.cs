@@ -46,6 +46,7 @@ namespace SaperionPresentation.Tests
         public void FormatsALawFileNumberInTheOldLayout()
         {
             Assert.Equal("004711-1989/001:00", Format("LAWFILENUMBER", "4711-89"));
+            Assert.Equal("004711-1989/002:01", Format("LAWFILENUMBER", "4711-89/2:1"));
         }
 
         [Fact]

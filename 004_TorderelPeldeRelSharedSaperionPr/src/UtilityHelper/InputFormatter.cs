@@ -161,19 +161,23 @@ namespace Torderel.PeldeRel.Shared.Saperion.Presentation.UtilityHelper
             {
                 IList<string> parts = GetValidParts(inputString);
 
-                // The first part is the number and the second the year, and the register suffix is
-                // always /001:00; for example, "4711-89" becomes "004711-1989/001:00".
+                // The first part is the number and the second the year with the register and
+                // sub-register typed after it, or /001:00 when none is typed; for example, "4711-89"
+                // becomes "004711-1989/001:00" and "4711-89/2:1" becomes "004711-1989/002:01".
                 if (parts.Count > 0)
                 {
                     string number = parts[0].Trim();
-                    string yearNumber = parts[1].Trim();
-                    yearNumber = YearNumberFormatter(yearNumber);
+                    string[] yearAndRegister = parts[1].Trim().Split('/', ':');
+                    string yearNumber = YearNumberFormatter(yearAndRegister[0]);
 
                     StringBuilder sb = new StringBuilder();
                     sb.Append(number.PadLeft(6, '0'));
                     sb.Append('-');
                     sb.Append(yearNumber);
-                    sb.Append("/001:00");
+                    sb.Append('/');
+                    sb.Append(yearAndRegister.Length > 1 ? yearAndRegister[1].PadLeft(3, '0') : "001");
+                    sb.Append(':');
+                    sb.Append(yearAndRegister.Length > 2 ? yearAndRegister[2].PadLeft(2, '0') : "00");
 
                     inputString = sb.ToString();
                 }
