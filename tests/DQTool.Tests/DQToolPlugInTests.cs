@@ -97,7 +97,7 @@ namespace DQTool.Tests
         {
             using (PlugInRun run = new PlugInRun("UniqueDocId", "UniqueDocId.sql"))
             {
-                Assert.Equal(new[] { "1 Doppelte Dokument-ID", "2 Doppelte Dokument-ID", "3 Leere Dokument-ID", "4 Leere Dokument-ID", "5 Ungültige Dokument-ID" },
+                Assert.Equal(new[] { "1 Doppelte Dokument-ID", "2 Doppelte Dokument-ID", "3 Leere Dokument-ID", "4 Leere Dokument-ID", "5 Ungültige Dokument-ID", "7 Leere Dokument-ID" },
                     run.Documents.Select(document => document.XXSysId + " " + string.Join(" + ", document.IssueKeys)).OrderBy(text => text));
                 IList<string> proposals = run.Documents.Select(document => document.Validation.ProposedData["UNIQUE_DOK_ID"]).ToList();
                 Assert.All(proposals, proposal => Assert.True(Guid.TryParseExact(proposal, "D", out Guid unused), proposal));

@@ -163,7 +163,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.UniqueDocId.Data
                 }
                 catch (Exception exc)
                 {
-                    DmsRecorder.RecordError(DataBaseAccessModule.ExecuteMultipleUidQuery, exc);
+                    DmsRecorder.RecordError(DataBaseAccessModule.ExecuteNullOrEmptyUidQuery, exc);
                     throw new DQPlugInException(Resource.EXC00001, exc);
                 }
             }         
@@ -238,7 +238,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.UniqueDocId.Data
                         resultString = @"SELECT A.XXSYSID, A.UNIQUE_DOK_ID, A.DOKU_NR AS NUMMER, A.ARP_BEREICH_BEZ, A.ARP_ORDNER_BEZ,
                                         A.ARP_REGISTER_BEZ, A.MANDANT_NR, A.MANDANT_BEZ, A.XHDOC 
                                     FROM I_ARCHIV AS A
-                                    WHERE ((NOT A.UNIQUE_DOK_ID IS NULL) OR A.UNIQUE_DOK_ID != '') 
+                                    WHERE ((NOT A.UNIQUE_DOK_ID IS NULL) AND A.UNIQUE_DOK_ID != '') 
                                         AND A.SYSINDEXSTATE < " + Constants.SYSINDEXSTATEVALUE + @" 
                                         AND A.UNIQUE_DOK_ID 
                                             IN (SELECT UNIQUE_DOK_ID FROM I_ARCHIV 
@@ -251,7 +251,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.UniqueDocId.Data
                         // tables produce the same result shape.
                         resultString = @"SELECT B.XXSYSID, B.UNIQUE_DOK_ID, B.BELEG_NR AS NUMMER, B.MANDANT_NR, B.MANDANT_BEZ, B.XHDOC 
                                     FROM I_BELEG AS B
-                                    WHERE ((NOT B.UNIQUE_DOK_ID IS NULL) OR B.UNIQUE_DOK_ID != '') 
+                                    WHERE ((NOT B.UNIQUE_DOK_ID IS NULL) AND B.UNIQUE_DOK_ID != '') 
                                         AND B.SYSINDEXSTATE < " + Constants.SYSINDEXSTATEVALUE + @" 
                                         AND B.UNIQUE_DOK_ID 
                                             IN (SELECT UNIQUE_DOK_ID FROM I_BELEG 
@@ -261,7 +261,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.UniqueDocId.Data
                         resultString = @"SELECT K.XXSYSID, K.UNIQUE_DOK_ID, K.DOKU_NR AS NUMMER, K.ARP_BEREICH_BEZ, K.ARP_ORDNER_BEZ,
                                         K.ARP_REGISTER_BEZ, K.MANDANT_NR, K.MANDANT_BEZ, K.XHDOC 
                                     FROM I_KAMMER AS K
-                                    WHERE ((NOT K.UNIQUE_DOK_ID IS NULL) OR K.UNIQUE_DOK_ID != '') 
+                                    WHERE ((NOT K.UNIQUE_DOK_ID IS NULL) AND K.UNIQUE_DOK_ID != '') 
                                         AND K.SYSINDEXSTATE < " + Constants.SYSINDEXSTATEVALUE + @" 
                                         AND K.UNIQUE_DOK_ID 
                                             IN (SELECT UNIQUE_DOK_ID FROM I_KAMMER 
