@@ -219,7 +219,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status
         /// <exception cref="DQPlugInException">Throws when the validation fails.</exception>
         public DQToolPlugInStatus Execute()
         {
-            using (IRecorderScope recorderScope = DmsRecorder.RecordScope(OpCodes.ValidationStrategyModule.GetStatus))
+            using (IRecorderScope recorderScope = DmsRecorder.RecordScope(OpCodes.ValidationStrategyModule.Execute))
             {
                 try
                 {
@@ -544,14 +544,16 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status
                 {
                     // Both calls share one try block, so a DQPlugInException while creating the
                     // inactive-state results skips the not-existing-state results. Execute still
-                    // goes on to CreateFailureGroup.
+                    // goes on to CreateFailureGroup, with the status flagged as failed.
                     this.CreateDocumentResults(inactiveStateDocuments, IssueType.InactiveState);
                     this.CreateDocumentResults(notExistingStateDocuments, IssueType.NotExistingState);
                 }
                 catch (DQPlugInException exception)
                 {
-                    // Only the message is logged. PlugInExceptions and HasErrors stay untouched,
-                    // so Execute returns normally.
+                    // The failure is recorded on the shared status, so the incomplete results are
+                    // not taken for a successful run; Execute returns normally.
+                    this.PlugInStatus.PlugInExceptions.Add(exception);
+                    this.PlugInStatus.HasErrors = true;
                     DmsRecorder.RecordError(OpCodes.ValidationStrategyModule.HandleIssues, exception.Message);
                 }
             }

@@ -568,9 +568,9 @@ namespace Torderel.PeldeRel.DocTrayPlugIn.Workflow
       }
       using(IMethodTrace tracer = Tracer.TraceMethod(Level.Low, Namespace.TraceCategory, this))
       {
-        // Only the exact lowercase value no switches the read-only flag off. The comparison is
-        // case sensitive, so No, NO or a missing key (default empty string) all give true.
-        if (this.SaperionAccessController.ReadString("TORDEREL BO.ReadOnlyOnPA", "ReadOnlyOnPA", string.Empty) == "no")
+        // Only the value no, in any case, switches the read-only flag off; a missing key (default
+        // empty string) gives true.
+        if (string.Equals(this.SaperionAccessController.ReadString("TORDEREL BO.ReadOnlyOnPA", "ReadOnlyOnPA", string.Empty), "no", StringComparison.OrdinalIgnoreCase))
         {
           Tracer.Information(Namespace.TraceCategory, "IsReadOnlyOnPaByProgramIniActive:Section [TORDEREL BO.ReadOnlyOnPA] with ReadOnlyOnPA=No found!");
           _isReadOnlyOnPaByProgramIniActive = false;
@@ -1020,7 +1020,7 @@ namespace Torderel.PeldeRel.DocTrayPlugIn.Workflow
           propertyList.Add("AKTENZEICHEN", referenceNumber.ReferenceNumber);
         }
 
-        if (!string.IsNullOrEmpty(referenceNumber.ReferenceNumber))
+        if (!string.IsNullOrEmpty(referenceNumber.Description))
         {
           propertyList.Add("AZ_BEZEICHNUNG", referenceNumber.Description);
         }

@@ -407,8 +407,10 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP
                 }
                 catch (DQPlugInException ex)
                 {
-                    // A rule failure is only logged; Execute still proceeds to the cleanup step
-                    // and the status stays unflagged.
+                    // A rule failure is logged and flagged on the status, so the incomplete findings
+                    // are not taken for a successful run; Execute still proceeds to the cleanup step.
+                    PlugInStatus.PlugInExceptions.Add(ex);
+                    PlugInStatus.HasErrors = true;
                     DmsRecorder.RecordError(ValidationStrategyModule.FindPrinciples, ex.Message);
                 }
             }

@@ -306,12 +306,17 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP.Business
                         // the proposal keys and leaves ValidationType alone.
                         document.Validation.ValidationType = DQToolValidationType.AutomaticCorrection;
                         // Looks up the area that holds the given folder and register descriptions.
-                        // A result of 0 is treated as no match by the check below, and no proposal
-                        // is written.
+                        // A result of 0 is treated as no match by the check below: no proposal is
+                        // written, and the document is left to the user as when nothing matched.
                         int areaId = SharedLayerAccess.GetBereichIdByOrdnerBezAndRegisterBez(tmpFolderDesc, tmpRegisterDesc);
                         if (areaId != 0)
                         {
                             SetAreaProposedDataByFolderDescriptionAndRegisterDescription(document, areaId);
+                        }
+                        else
+                        {
+                            document.Validation.ValidationType = DQToolValidationType.UserInteraction;
+                            document.Validation.ErrorText = string.Format(Resources.DocumentErrorTextBereich, document.Validation.IncorrectData["ARP_BEREICH_BEZ"].Value);
                         }
                     }
                     // Set the error text, if there is no valid combination.

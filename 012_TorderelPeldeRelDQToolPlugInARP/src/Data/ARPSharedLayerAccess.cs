@@ -265,7 +265,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP.Data
 		/// <returns><c>true</c> if the ordner are available; otherwise <c>false</c></returns>
 		public bool ExistsOrdnerByRegisterBez(string description)
 		{
-			using (DmsRecorder.RecordScope(Reasons.Action, ARPSharedLayerAccessModule.ExistsBereichByOrdnerId, description))
+			using (DmsRecorder.RecordScope(Reasons.Action, ARPSharedLayerAccessModule.ExistsOrdnerByRegisterBez, description))
 			{
 				var found = true;
 
@@ -472,9 +472,10 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP.Data
 				var returnValue = 0;
 				if (Ordner != null)
 				{
-					// Searches folder names across all areas, so a folder name used in two areas
-					// yields 0.
-					var returnValues = Ordner.Where(ord => ord.Name == description)
+					// The name must pick out exactly one folder, within the area link when one is
+					// given, so the same name in another area does not interfere; with link 0 the
+					// name is searched across all areas.
+					var returnValues = Ordner.Where(ord => ord.Name == description && (bereichLink == 0 || ord.Area.Identifier == bereichLink))
 						.Select(ord => ord.Identifier).ToList();
 
 					if (returnValues.Count == 1)

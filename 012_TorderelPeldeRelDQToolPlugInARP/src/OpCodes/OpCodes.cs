@@ -159,5 +159,6 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP.OpCodes
         public static readonly OPCode GetArpBereicheFromSharedLayer = Create(MODULE, 35);
         public static readonly OPCode GetArpOrdnerFromSharedLayer = Create(MODULE, 36);
         public static readonly OPCode GetArpRegisterFromSharedLayer = Create(MODULE, 37);
+        public static readonly OPCode ExistsOrdnerByRegisterBez = Create(MODULE, 38);
     }
 }
