@@ -101,8 +101,14 @@ namespace DMSStammdatenNorvoVio.Data
             {
                 try
                 {
-                    // Expects IrwConnection to have been assigned by ConnectionOpen. Close is
-                    // called only when the connection is open, but disposal always follows.
+                    // Nothing to close when ConnectionOpen failed before assigning IrwConnection,
+                    // or when the connection was closed already.
+                    if (this.IrwConnection == null)
+                    {
+                        return;
+                    }
+                    // Close is called only when the connection is open, but disposal always
+                    // follows.
                     if (this.IrwConnection.State == ConnectionState.Open)
                     {
                         this.IrwConnection.Close();

@@ -40,10 +40,10 @@ namespace DMSStammdatenNorvoVio.Data
 				string sCopyXmlstring = "";
 
 				IKontoInformationen kontoInformationen = new KontoInformationen();
+				ConnectionServiceProvider cn = new ConnectionServiceProvider();
 
 				try
                 {
-                    ConnectionServiceProvider cn = new ConnectionServiceProvider();
                     // When opening fails, nothing is read and the method returns null.
                     if (cn.ConnectionOpen(datenpfad, mandant.BeraterNr, mandant.MandantNrRewe, mandant.Jahr.ToString()))
                     {
@@ -93,6 +93,7 @@ namespace DMSStammdatenNorvoVio.Data
                 catch (Exception ex)
 				{
 					Tracer.ErrorException(Namespace.TraceCategory, ex);
+					cn.ConnectionClose();
 				}
 				return null;
 			}

@@ -42,16 +42,16 @@ namespace DMSStammdatenNorvoVio.Data
             // mandant must not be null, since it is dereferenced here, outside the try block.
             using (Tracer.TraceMethod(Tracer.Info, Namespace.TraceCategory, this, mandant.MandantNr, mandant.BeraterNr, mandant.MandantBez))
             {
-                // Created before the try, so an exception raised later still returns this object,
-                // possibly only partly filled. Only a failed connection open returns null.
+                // Returned only when every step succeeded; a failed connection open or an
+                // exception returns null.
                 IKostInformationen kostInformationen = new KostInformationen();
+                ConnectionServiceProvider connection = new ConnectionServiceProvider();
 
                 try
                 {
                     SetWaitingSubText(waitingDialog, string.Format("Kostenstellen/-träger lesen für Unternehmen {0}", mandant.MandantNr));
 
                     string applGuid = "";
-                    ConnectionServiceProvider connection = new ConnectionServiceProvider();
                     // The open call's boolean result decides between filling the result and
                     // returning null; the year is passed as text.
                     if (connection.ConnectionOpen(applGuid, mandant.BeraterNr, mandant.MandantNrRewe, mandant.Jahr.ToString()))
@@ -90,6 +90,8 @@ namespace DMSStammdatenNorvoVio.Data
                 catch (System.Exception e)
                 {
                     Tracer.ErrorException(Namespace.TraceCategory, e);
+                    connection.ConnectionClose();
+                    return null;
                 }
 
                 return kostInformationen;
@@ -137,6 +139,7 @@ namespace DMSStammdatenNorvoVio.Data
             catch (System.Exception e)
             {
                 Tracer.ErrorException(Namespace.TraceCategory, e);
+                throw;
             }
 
             return xmlString;

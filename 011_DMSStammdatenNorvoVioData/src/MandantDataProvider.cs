@@ -51,6 +51,8 @@ namespace DMSStammdatenNorvoVio.Data
 
                 var mandantenList = new List<IMandant>();
                 var ausnahmen = new CheckAusnahmenListe();
+                // The connection of the company being read, closed by the catch when a read fails.
+                ConnectionServiceProvider connectionServiceProvider = null;
                 try
                 {
                     var bmjList = GetBmjList();
@@ -142,7 +144,7 @@ namespace DMSStammdatenNorvoVio.Data
                             mandant.MandantStr = strasse;
                             mandant.MandantOrt = ort;
                             mandant.MandantPLZ = plz;
-                            ConnectionServiceProvider connectionServiceProvider = new ConnectionServiceProvider();
+                            connectionServiceProvider = new ConnectionServiceProvider();
 
                             if(connectionServiceProvider.ConnectionOpen("", mandant.BeraterNr, mandant.MandantNrRewe, mandant.Jahr.ToString()) == true)
                             {
@@ -169,6 +171,7 @@ namespace DMSStammdatenNorvoVio.Data
                 catch (Exception ex)
                 {
                     Tracer.ErrorException(Namespace.TraceCategory, ex);
+                    connectionServiceProvider?.ConnectionClose();
                 }
 
                 return mandantenList;
@@ -202,9 +205,9 @@ namespace DMSStammdatenNorvoVio.Data
                 strasse = "";
                 ort = "";
                 plz = "";
+                ConnectionServiceProvider connectionServiceProvider = new ConnectionServiceProvider();
                 try
                 {
-                    ConnectionServiceProvider connectionServiceProvider = new ConnectionServiceProvider();
                     if (connectionServiceProvider.ConnectionOpen(datenpfad, berater, mandant, wjBegin) == true)
                     {
                         Tracer.Verbose(Namespace.TraceCategory, "Übernahme Unternehmen {0}", mandant);
@@ -247,6 +250,7 @@ namespace DMSStammdatenNorvoVio.Data
                 catch (Exception ex)
                 {
                     Tracer.ErrorException(Namespace.TraceCategory, ex);
+                    connectionServiceProvider.ConnectionClose();
                 }
             }
         }
@@ -302,28 +306,33 @@ namespace DMSStammdatenNorvoVio.Data
             using (var zmdatenMandantenList = new DataTable())
             {
                 ConnectionServiceProvider connectionServiceProvider = new ConnectionServiceProvider();
-                if (connectionServiceProvider.ConnectionOpen(databasePath, "", "", ""))
+                try
                 {
-                    var dir = Path.GetDirectoryName(typeof (MandantDataProvider).Assembly.Location);
-                    var xmlFilePath = Path.Combine(dir, "GetBmjList.xml");
-
-                    var commandTextXml = GetXmlStringFromFile(xmlFilePath);
-                    var commandText = string.Format(commandTextXml);
-
-                    using (var serviceDataAdapter = (IServiceDataAdapter) ServiceProviderFactory.GetObject(typeof (IServiceDataAdapter)))
+                    if (connectionServiceProvider.ConnectionOpen(databasePath, "", "", ""))
                     {
-                        serviceDataAdapter.Open(commandText, connectionServiceProvider.IrwConnection);
-                        if (!string.IsNullOrEmpty(connectionServiceProvider.IrwConnection.ErrorInfo))
+                        var dir = Path.GetDirectoryName(typeof (MandantDataProvider).Assembly.Location);
+                        var xmlFilePath = Path.Combine(dir, "GetBmjList.xml");
+
+                        var commandTextXml = GetXmlStringFromFile(xmlFilePath);
+                        var commandText = string.Format(commandTextXml);
+
+                        using (var serviceDataAdapter = (IServiceDataAdapter) ServiceProviderFactory.GetObject(typeof (IServiceDataAdapter)))
                         {
-                            Tracer.Verbose(Namespace.TraceCategory, connectionServiceProvider.IrwConnection.ErrorInfo);
+                            serviceDataAdapter.Open(commandText, connectionServiceProvider.IrwConnection);
+                            if (!string.IsNullOrEmpty(connectionServiceProvider.IrwConnection.ErrorInfo))
+                            {
+                                Tracer.Verbose(Namespace.TraceCategory, connectionServiceProvider.IrwConnection.ErrorInfo);
+                            }
+                            // Fill creates the columns from the query result, so every column
+                            // GetMandanten reads (SddId, ZmsdNr, MandantenNr, Jahr, BeraterNr,
+                            // WjBeginn and the name) must come from GetBmjList.xml.
+                            serviceDataAdapter.Fill(zmdatenMandantenList);
                         }
-                        // Fill creates the columns from the query result, so every column
-                        // GetMandanten reads (SddId, ZmsdNr, MandantenNr, Jahr, BeraterNr,
-                        // WjBeginn and the name) must come from GetBmjList.xml.
-                        serviceDataAdapter.Fill(zmdatenMandantenList);
                     }
-
-
+                }
+                finally
+                {
+                    // Also when reading the list throws, and when the connection did not open.
                     connectionServiceProvider.ConnectionClose();
                 }
                 return zmdatenMandantenList;
