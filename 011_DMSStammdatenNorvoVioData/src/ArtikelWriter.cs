@@ -181,9 +181,9 @@ namespace DMSStammdatenNorvoVio.Data
                 }
                 catch (Exception ex)
                 {
-                    // Exceptions are only logged. The caller gets the partial counts, and
-                    // ResultCode is left as it was.
+                    // The caller gets the partial counts with ResultCode.Error.
                     Tracer.ErrorException(Namespace.TraceCategory, ex);
+                    transferResult.ResultCode = ResultCode.Error;
                 }
             }
             return transferResult;

@@ -6,8 +6,8 @@
  * one record in a list for the latter. For each partner the code builds a 25-character DEBKRED_ID,
  * counts the matching rows and then runs an UPDATE or an INSERT; partners without a name are
  * skipped. Both loops check the wait dialog for cancellation before each partner and update its
- * progress text after it. Any exception is traced and swallowed, and the TransferResult built so
- * far is returned.
+ * progress text after it. Any exception is traced, and the TransferResult built so far is returned
+ * with ResultCode.Error.
  */
 using TORDEREL.DMS.Saperion;
 using Torderel.Framework.Diagnostics;
@@ -267,12 +267,12 @@ namespace DMSStammdatenNorvoVio.Data
                 catch (Exception ex)
                 {
                     // Any failure, whether from SQL, the ID padding or the VAT Substring, ends the
-                    // loop here. The exception is only traced, and the caller gets the counts
-                    // reached so far without an error code.
+                    // loop here. The caller gets the counts reached so far with ResultCode.Error.
                     Tracer.ErrorException(Namespace.TraceCategory, ex);
+                    transferResult.ResultCode = ResultCode.Error;
                 }
-                // The same object is returned on success, cancel and error; only
-                // ResultCode.Canceled marks a cancelled run.
+                // The same object is returned on success, cancel and error; ResultCode.Canceled
+                // marks a cancelled run and ResultCode.Error a failed one.
                 return transferResult;
             }
         }
@@ -601,6 +601,7 @@ namespace DMSStammdatenNorvoVio.Data
                     // Only failures in the main row, the name lookup or the ID building stop the
                     // run here.
                     Tracer.ErrorException(Namespace.TraceCategory, ex);
+                    transferResult.ResultCode = ResultCode.Error;
                 }
 
                 return transferResult;

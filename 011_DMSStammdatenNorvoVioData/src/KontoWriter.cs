@@ -79,10 +79,9 @@ namespace DMSStammdatenNorvoVio.Data
             // catch below.
             using (Tracer.TraceMethod(Tracer.Info, Namespace.TraceCategory, this, kontoInformationen.MandantNr))
             {
-                // Any exception from the three saves is traced and swallowed, and the method then
-                // returns null, so callers must treat null as failure. This method opens no
-                // transaction of its own, so rows written by an earlier step remain when a later
-                // step throws.
+                // Any exception from the three saves is traced, and the method then returns a
+                // result with ResultCode.Error. Rows written by an earlier step remain when a
+                // later step throws.
                 try
                 {
                     // General ledger accounts are always written first, and their result is the
@@ -119,7 +118,7 @@ namespace DMSStammdatenNorvoVio.Data
             }
 
             // Reached only after an exception was caught above.
-            return null;
+            return new TransferResult(ResultCode.Error);
         }
 
         #endregion
@@ -192,7 +191,7 @@ namespace DMSStammdatenNorvoVio.Data
                         saveSachkonten.Parameters.AddWithValue("@mandant", mandant);
                         saveSachkonten.CommandTimeout = 0; //0 = kein Zeitlimit
                         // Any SQL error propagates to SaveKontoDaten, which traces it and returns
-                        // null.
+                        // an error result.
                         saveSachkonten.ExecuteNonQuery();
                     }
                 }

@@ -49,8 +49,8 @@ namespace DMSStammdatenNorvoVio.Data
         }
 
         /// <summary>
-        /// Any exception from the write is traced and swallowed, and the method always returns
-        /// null, so a failed write shows up only in the trace.
+        /// Any exception from the write is traced, and the method then returns a result with
+        /// ResultCode.Error.
         /// </summary>
         public TransferResult SaveKostDaten(IKostInformationen kostenInformationenList, IWaitDialog waitDialog)
         {
@@ -63,9 +63,10 @@ namespace DMSStammdatenNorvoVio.Data
                 catch (Exception ex)
                 {
                     Tracer.ErrorException(Namespace.TraceCategory, ex);
+                    return new TransferResult(ResultCode.Error);
                 }
             }
-            return null;
+            return new TransferResult();
         }
 
         /// <summary>

@@ -50,6 +50,13 @@ namespace DataTransfer.Tests
             File.WriteAllText(file, partners);
         }
 
+        /// <summary>Replaces a text in one of the data files, e.g. to make one of its rows fail to save.</summary>
+        public void Replace(string file, string text, string replacement)
+        {
+            string path = Path.Combine(Folder, file);
+            File.WriteAllText(path, File.ReadAllText(path).Replace(text, replacement));
+        }
+
         /// <summary>Options of a batch run of every section, customers only, as the saved settings give them.</summary>
         public static DataTransferOptions Options()
         {

@@ -66,6 +66,22 @@ namespace DataTransfer.Tests
             Assert.True(Timestamp() > firstMark);
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void APartnerThatFailsToSaveLeavesTheDeltaMarkUnset(bool kompakt)
+        {
+            _data.Replace("Geschaeftspartner.xml", "Verein Sport", new string('V', 120));
+            DataTransferOptions options = BatchData.Options();
+            options.GeschaeftspartnerKompakt = kompakt;
+
+            RunBatch(options);
+
+            // The run ends as failed, so the next delta run reads the partners again.
+            Assert.Equal(2, Count("N_DEBKRED"));
+            Assert.Equal(0, Count("N_STAMMDATEN_TIMESTAMPS"));
+        }
+
         [Fact]
         public void SinglePartnerRunTransfersOnlyThatPartner()
         {
@@ -90,6 +106,17 @@ namespace DataTransfer.Tests
             Assert.Equal(new[] { "000001001D000000000010001|Anna Meier|D|DE|123456789", "000001001D000000000010002|Muster GmbH|D||",
                 "000001001D000000000010003|Verein Sport|D||" }, Rows("SELECT DEBKRED_ID, DEBKRED_BEZ, DEBKRED_SATZART, DEBKRED_EGLAND, DEBKRED_EGUSTID FROM N_DEBKRED ORDER BY DEBKRED_ID"));
             Assert.Equal(0, Count("N_DEBKRED_KONTO"));
+        }
+
+        [Fact]
+        public void AnArticleThatFailsToSaveEndsTheRunAsFailed()
+        {
+            _data.Replace("Artikel.csv", "Schraube", new string('S', 120));
+
+            RunBatch(BatchData.Options());
+
+            // The posting keys come after the articles.
+            Assert.Equal(0, Count("N_BU_SCHLUESSEL"));
         }
 
         [Fact]
