@@ -597,9 +597,8 @@ namespace DMSStammdatenNorvoVio.Data
                 }
                 catch (Exception ex)
                 {
-                    // SaveBankverbindungen traces its own errors, so they never reach this catch.
-                    // Only failures in the main row, the name lookup or the ID building stop the
-                    // run here.
+                    // Failures in the main row, the name lookup, the ID building or the bank
+                    // accounts stop the run here.
                     Tracer.ErrorException(Namespace.TraceCategory, ex);
                     transferResult.ResultCode = ResultCode.Error;
                 }
@@ -675,9 +674,8 @@ namespace DMSStammdatenNorvoVio.Data
         /// <summary>
         /// Replaces all account rows of one partner: it deletes those with SYSINDEXSTATE up to
         /// 65000, then inserts one row per bank connection in list order. The delete and the
-        /// inserts are separate commands without a transaction, so a failing insert leaves the old
-        /// rows deleted and the later connections unwritten. The error is only traced, and the
-        /// caller continues with the next partner.
+        /// inserts form one transaction, so a failing insert leaves the old rows in place. The
+        /// error is traced and passed on to the caller, which ends the run with ResultCode.Error.
         /// </summary>
         private void SaveBankverbindungen(string debkredId, Geschaeftspartner geschaeftsPartner, DateTime systimestamp)
         {
@@ -685,10 +683,14 @@ namespace DMSStammdatenNorvoVio.Data
             {
                 try
                 {
+                    // Disposed without the commit below, the transaction rolls back the delete and
+                    // the inserts made before a failed insert.
+                    using var transaction = ConApiConnection.SqlConnection.BeginTransaction();
                     //ALLE Bankverbindungen werden gelöscht
                     using (SqlCommand selectCommand = new SqlCommand())
                     {
                         selectCommand.Connection = ConApiConnection.SqlConnection;
+                        selectCommand.Transaction = transaction;
                         // Runs even when the partner has no bank connection, so its stored
                         // accounts are removed in that case.
                         selectCommand.CommandText = $@"DELETE FROM N_DEBKRED_KONTO WHERE DEBKRED_ID = @debkredId AND SYSINDEXSTATE <= 65000";
@@ -723,6 +725,7 @@ namespace DMSStammdatenNorvoVio.Data
                             // partner row keeps only the main one.
                             using (SqlCommand sqlInsertCommand = new SqlCommand($@"INSERT INTO N_DEBKRED_KONTO (DEBKRED_ID, DEBKRED_BANKKONTO, DEBKRED_BANKORT, DEBKRED_BLZ, DEBKRED_LAENDERKZ, DEBKRED_IBAN, DEBKRED_SWIFT, DEBKRED_ABW_KONTOINH, SYSTIMESTAMP, SYSMODIFYUSER, SYSINDEXSTATE, DEBKRED_LFD_NR) Values (@debkredID, @kontonummer, @bankBezeichnung, @BLZ, @laenderKennzeichen, @IBAN, @BIC, @kontoInhaber, @systimestamp, @sysmodifyuser, @sysindexstate, @lfdNr)", ConApiConnection.SqlConnection))
                             {
+                                sqlInsertCommand.Transaction = transaction;
                                 sqlInsertCommand.Parameters.Add(new SqlParameter("debkredId", debkredId));
                                 sqlInsertCommand.Parameters.Add(new SqlParameter("kontonummer", kontonummer));
                                 sqlInsertCommand.Parameters.Add(new SqlParameter("bankBezeichnung", bankBezeichnung));
@@ -739,12 +742,14 @@ namespace DMSStammdatenNorvoVio.Data
                             }
                         }
                     }
+                    transaction.Commit();
                 }
                 catch (Exception ex)
                 {
-                    // Errors stay inside this method, so the partner row written by the caller
-                    // remains and the loop goes on.
+                    // The partner row written by the caller remains; the caller's catch ends the
+                    // run.
                     Tracer.ErrorException(Namespace.TraceCategory, ex);
+                    throw;
                 }
             }
         }

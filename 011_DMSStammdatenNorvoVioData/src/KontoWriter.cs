@@ -326,14 +326,17 @@ namespace DMSStammdatenNorvoVio.Data
 
                 if (this.ConApiConnection.SqlConnection != null)
                 {
+                    // Disposed without the commit below, the transaction rolls back the delete and
+                    // the inserts made before a failed insert.
+                    using var transaction = ConApiConnection.SqlConnection.BeginTransaction();
                     //erst alle Kontenpläne der Mandanten löschen
                     using (var deleteCommand = new SqlCommand())
                     {
                         // The client's whole chart is deleted first, so afterwards the table holds
                         // exactly the rows passed in, and an empty input leaves the client with no
-                        // chart. No transaction is opened here, so a failed insert leaves only the
-                        // rows inserted before it.
+                        // chart. A failed insert leaves the client's chart as it was.
                         deleteCommand.Connection = ConApiConnection.SqlConnection;
+                        deleteCommand.Transaction = transaction;
                         deleteCommand.CommandText = "DELETE FROM N_KONTENPLAN WHERE MANDANT_NR = @mandant";
                         deleteCommand.Parameters.Add(new SqlParameter("mandant", mandant));
                         deleteCommand.ExecuteNonQuery();
@@ -377,6 +380,7 @@ namespace DMSStammdatenNorvoVio.Data
                         // Daten anlegen
                         using (var insertCommand = new SqlCommand("INSERT INTO N_KONTENPLAN ( SYSROWID, SYSTIMESTAMP, FunktionsErgaenzung, WJ, KTOVON, KTOBIS, STRECHTYP, HAUPTFUNKTIONTYP, HAUPTFUNKTIONNR, F2PROZ, F2PROZNKS, F2KTO1, F2KTO2, SKIKTOFKT, IHFTYP, IHFNR, IFEVON,  IFEBIS, IFKTBESCHR, BESCHRIFTUNG, SKIBESCHRIFTUNG, KONTENZWECK, SIKONTENZWECK, OPOSFUNKTION, AUTOMAUSGLBELEGFELD1, KONTENZWECKNR, ANSPFKT, SKIANSPFKT, MANDANT_NR, SYSINDEXSTATE) VALUES (@sysrowid, @systimestamp, @funktionsergaenzung, @wj, @ktoVon, @ktoBis, @stRechTyp, @hauptfunktionTyp, @hauptfunktionNr, @f2Proz, @f2ProzNKS, @f2Kto1, @f2Kto2, @skiKtoFkt, @ihfTyp, @ihfNr, @ifeVon, @ifeBis, @iFktBeschr, @beschriftung, @skiBeschriftung, @kontenzweck, @skiKontenzweck, @oposFunktion, @automAusglBelegfeld1, @kontenzweckNr, @anspFkt, @skiAnspFkt, @mandant, @sysindexstate )", ConApiConnection.SqlConnection))
                         {
+                            insertCommand.Transaction = transaction;
                             // Each row gets its own GUID as SYSROWID, while all rows in one call
                             // share the timestamp.
                             insertCommand.Parameters.Add(new SqlParameter("sysrowid", Guid.NewGuid().ToString()));
@@ -416,6 +420,7 @@ namespace DMSStammdatenNorvoVio.Data
                             SetWaitingSubText(waitDialog, string.Format("Kontenplan für Unternehmen {0}: {1} von {2}", mandant, ++count, kontenplan.Rows.Count));
                         }
                     }
+                    transaction.Commit();
                 }
             }
         }

@@ -109,6 +109,17 @@ namespace DataTransfer.Tests
         }
 
         [Fact]
+        public void AChartRowThatFailsToSaveKeepsTheClientsChart()
+        {
+            RunBatch(BatchData.Options());
+            _data.Replace("Kontenplan.csv", "12009999;Bank", "12009999;" + new string('B', 120));
+
+            RunBatch(BatchData.Options());
+
+            Assert.Equal(new[] { "1002|1200" }, Rows("SELECT MANDANT_NR, KTOVON FROM N_KONTENPLAN WHERE MANDANT_NR = 1002"));
+        }
+
+        [Fact]
         public void AnArticleThatFailsToSaveEndsTheRunAsFailed()
         {
             _data.Replace("Artikel.csv", "Schraube", new string('S', 120));
