@@ -159,10 +159,9 @@ namespace DMSStammdatenNorvoVio.Data
                                 // Spaces are removed; the first two characters become the country
                                 // part and the rest the number. Example: "DE 123 456 789" gives
                                 // "DE" here and "123456789" on the next line. A value with fewer
-                                // than two non-space characters makes Substring throw, which ends
-                                // the run through the catch below.
-                                string UStEG = string.IsNullOrEmpty(geschaeftspartner.UStId) ? string.Empty : geschaeftspartner.UStId.Replace(" ", "").Substring(0, 2);
-                                string UStID = string.IsNullOrEmpty(geschaeftspartner.UStId) ? string.Empty : geschaeftspartner.UStId.Replace(" ", "").Substring(2);
+                                // than two non-space characters gives only a shorter country part.
+                                string UStEG = string.IsNullOrEmpty(geschaeftspartner.UStId) ? string.Empty : new string(geschaeftspartner.UStId.Replace(" ", "").Take(2).ToArray());
+                                string UStID = string.IsNullOrEmpty(geschaeftspartner.UStId) ? string.Empty : new string(geschaeftspartner.UStId.Replace(" ", "").Skip(2).ToArray());
 
                                 // These stay empty; only the INSERT writes them, so a new row
                                 // starts with empty due-date fields while an update leaves the
@@ -188,15 +187,14 @@ namespace DMSStammdatenNorvoVio.Data
                                     rowsAffected = (int)selectCommand.ExecuteScalar();
                                 }
 
-                                // One or more counted rows lead to the UPDATE. Its WHERE matches
-                                // on the ID alone, without the SYSINDEXSTATE filter, so every row
-                                // with this ID is updated.
+                                // One or more counted rows lead to the UPDATE. Its WHERE has the
+                                // same SYSINDEXSTATE filter, so only the counted rows are updated.
                                 if (rowsAffected >= 1)
                                 {
                                     // Resets SYSINDEXSTATE to 0 and refreshes SYSTIMESTAMP.
                                     // DEBKRED_MANDANTNR is not rewritten because the mandant is
                                     // already part of the ID the WHERE matches.
-                                    using (SqlCommand sqlUpdateCommand = new SqlCommand($@"UPDATE N_DEBKRED SET DEBKRED_BEZ=@debkredBezeichnung, DEBKRED_NR=@debkredNr, DEBKRED_ORT=@ort, DEBKRED_PLZ=@plz, DEBKRED_STR=@strasse, SYSTIMESTAMP = @systimestamp, DEBKRED_KURZBEZ = @kurzBezeichnung , DEBKRED_SATZART = @geschaeftspartnerTyp, DEBKRED_POSTFACH = @postfach, DEBKRED_TELNR = @telNr,DEBKRED_EGLAND=@egustEG, DEBKRED_EGUSTID=@egustID, DEBKRED_ABW_NR= @kontoNr, DEBKRED_SDDUID = @adressatID, SYSINDEXSTATE = 0 WHERE DEBKRED_ID = @debkredID", ConApiConnection.SqlConnection))
+                                    using (SqlCommand sqlUpdateCommand = new SqlCommand($@"UPDATE N_DEBKRED SET DEBKRED_BEZ=@debkredBezeichnung, DEBKRED_NR=@debkredNr, DEBKRED_ORT=@ort, DEBKRED_PLZ=@plz, DEBKRED_STR=@strasse, SYSTIMESTAMP = @systimestamp, DEBKRED_KURZBEZ = @kurzBezeichnung , DEBKRED_SATZART = @geschaeftspartnerTyp, DEBKRED_POSTFACH = @postfach, DEBKRED_TELNR = @telNr,DEBKRED_EGLAND=@egustEG, DEBKRED_EGUSTID=@egustID, DEBKRED_ABW_NR= @kontoNr, DEBKRED_SDDUID = @adressatID, SYSINDEXSTATE = 0 WHERE DEBKRED_ID = @debkredID AND SYSINDEXSTATE <= 65000", ConApiConnection.SqlConnection))
                                     {
                                         sqlUpdateCommand.Parameters.Add(new SqlParameter("debkredBezeichnung", debkredBez));
                                         sqlUpdateCommand.Parameters.Add(new SqlParameter("debkredNr", intlNr));
@@ -221,7 +219,7 @@ namespace DMSStammdatenNorvoVio.Data
                                     // Besides the fields the update writes, a new row gets
                                     // DEBKRED_MANDANTNR, SYSINDEXSTATE 0 and the empty due-date
                                     // and payment-term columns.
-                                    using (SqlCommand sqlInsertCommand = new SqlCommand($@"INSERT INTO N_DEBKRED (DEBKRED_BEZ, DEBKRED_ID, DEBKRED_MANDANTNR, DEBKRED_NR, DEBKRED_ORT, DEBKRED_PLZ,DEBKRED_STR, SYSTIMESTAMP, SYSINDEXSTATE, DEBKRED_KURZBEZ, DEBKRED_SATZART, DEBKRED_TELNR, DEBITOR_FAELLIGTAGE, KREDITOR_ZS1FAELLIG,KREDITOR_ZS2FAELLIG, KREDITOR_ZS4FAELLIG, KREDITOR_ZS5FAELLIG, KREDITOR_ZSBRUTTO, DEBKRED_EGLAND, DEBKRED_EGUSTID, DEBKRED_ABW_NR, DEBKRED_SDDUID) Values (@debkredBezeichnung, @debkredId, @mandantNr, @debkredNr, @ort,  @plz, @strasse, @systimestamp, 0, @kurzBezeichnung, @geschaeftspartnerTyp,@telNr, @faelligTage, @zs1Faellig, @zs2Faellig, @zs4Faellig, @zs5Faellig,@zsBrutto, @egustEG, @egustID, @kontoNr, @adressatID)", ConApiConnection.SqlConnection))
+                                    using (SqlCommand sqlInsertCommand = new SqlCommand($@"INSERT INTO N_DEBKRED (DEBKRED_BEZ, DEBKRED_ID, DEBKRED_MANDANTNR, DEBKRED_NR, DEBKRED_ORT, DEBKRED_PLZ,DEBKRED_STR, SYSTIMESTAMP, SYSINDEXSTATE, DEBKRED_KURZBEZ, DEBKRED_SATZART, DEBKRED_TELNR, DEBKRED_POSTFACH, DEBITOR_FAELLIGTAGE, KREDITOR_ZS1FAELLIG,KREDITOR_ZS2FAELLIG, KREDITOR_ZS4FAELLIG, KREDITOR_ZS5FAELLIG, KREDITOR_ZSBRUTTO, DEBKRED_EGLAND, DEBKRED_EGUSTID, DEBKRED_ABW_NR, DEBKRED_SDDUID) Values (@debkredBezeichnung, @debkredId, @mandantNr, @debkredNr, @ort,  @plz, @strasse, @systimestamp, 0, @kurzBezeichnung, @geschaeftspartnerTyp,@telNr, @postfach, @faelligTage, @zs1Faellig, @zs2Faellig, @zs4Faellig, @zs5Faellig,@zsBrutto, @egustEG, @egustID, @kontoNr, @adressatID)", ConApiConnection.SqlConnection))
                                     {
                                         sqlInsertCommand.Parameters.Add(new SqlParameter("debkredBezeichnung", debkredBez));
                                         sqlInsertCommand.Parameters.Add(new SqlParameter("debkredId", debkredId));
@@ -234,6 +232,7 @@ namespace DMSStammdatenNorvoVio.Data
                                         sqlInsertCommand.Parameters.Add(new SqlParameter("kurzBezeichnung", debkredKurzBez));
                                         sqlInsertCommand.Parameters.Add(new SqlParameter("geschaeftspartnerTyp", debitorBzk));
                                         sqlInsertCommand.Parameters.Add(new SqlParameter("telNr", telNr));
+                                        sqlInsertCommand.Parameters.Add(new SqlParameter("postfach", postfach));
                                         sqlInsertCommand.Parameters.Add(new SqlParameter("faelligTage", faelligTage));
                                         sqlInsertCommand.Parameters.Add(new SqlParameter("zs1Faellig", zs1Faellig));
                                         sqlInsertCommand.Parameters.Add(new SqlParameter("zs2Faellig", zs2Faellig));
@@ -266,8 +265,8 @@ namespace DMSStammdatenNorvoVio.Data
                 }
                 catch (Exception ex)
                 {
-                    // Any failure, whether from SQL, the ID padding or the VAT Substring, ends the
-                    // loop here. The caller gets the counts reached so far with ResultCode.Error.
+                    // Any failure, whether from SQL or the ID padding, ends the loop here. The
+                    // caller gets the counts reached so far with ResultCode.Error.
                     Tracer.ErrorException(Namespace.TraceCategory, ex);
                     transferResult.ResultCode = ResultCode.Error;
                 }
@@ -487,13 +486,13 @@ namespace DMSStammdatenNorvoVio.Data
                                     rowsAffected = (int)selectCommand.ExecuteScalar();
                                 }
 
-                                // One or more counted rows lead to the update of every row with
-                                // this ID; otherwise a new row is inserted.
+                                // One or more counted rows lead to the update of those rows;
+                                // otherwise a new row is inserted.
                                 if (rowsAffected >= 1)
                                 {
                                     //update
                                     //werden alle benötigten Attribute für das UPDATE-Statement im richtigen Format für die Query hinterlegt
-                                    using (SqlCommand sqlUpdateCommand = new SqlCommand($@"UPDATE N_DEBKRED SET DEBKRED_BEZ=@debkredBez, DEBKRED_ORT=@ort, DEBKRED_PLZ=@plz, DEBKRED_STR = @strasse, DEBKRED_ZUSTELLZUSATZ = @adresszusatz, DEBKRED_POSTFACH=@postfach,  DEBKRED_BANKKONTO=@kontonummer, DEBKRED_BANKORT=@bankBezeichnung, DEBKRED_BLZ=@BLZ, DEBKRED_LAENDERKZ = @laenderKennzeichen, DEBKRED_IBAN = @IBAN, DEBKRED_SWIFT= @BIC, DEBKRED_ABW_KONTOINH =@kontoInhaber, DEBKRED_KURZBEZ=@debkredKurzBez, DEBKRED_SATZART=@geschaeftspartnerTyp, DEBKRED_TELNR=@telefonNr, DEBKRED_FAX=@fax, DEBKRED_EMAIL=@email, SYSTIMESTAMP= @systimestamp, SYSINDEXSTATE=@sysindexstate, DEBITOR_FAELLIGTAGE=@faelligTage, KREDITOR_ZS1FAELLIG=@zs1Faellig, KREDITOR_ZS2FAELLIG=@zs2Faellig, KREDITOR_ZS4FAELLIG=@zs4Faellig, KREDITOR_ZS5FAELLIG=@zs5Faellig,KREDITOR_ZSBRUTTO=@zsBrutto,DEBKRED_EGLAND=@UStEG, DEBKRED_EGUSTID=@UStID, DEBKRED_SDDUID=@adressatID, SYSMODIFYUSER=@sysmodifyuser WHERE DEBKRED_ID = @debkredID", ConApiConnection.SqlConnection))
+                                    using (SqlCommand sqlUpdateCommand = new SqlCommand($@"UPDATE N_DEBKRED SET DEBKRED_BEZ=@debkredBez, DEBKRED_ORT=@ort, DEBKRED_PLZ=@plz, DEBKRED_STR = @strasse, DEBKRED_ZUSTELLZUSATZ = @adresszusatz, DEBKRED_POSTFACH=@postfach,  DEBKRED_BANKKONTO=@kontonummer, DEBKRED_BANKORT=@bankBezeichnung, DEBKRED_BLZ=@BLZ, DEBKRED_LAENDERKZ = @laenderKennzeichen, DEBKRED_IBAN = @IBAN, DEBKRED_SWIFT= @BIC, DEBKRED_ABW_KONTOINH =@kontoInhaber, DEBKRED_KURZBEZ=@debkredKurzBez, DEBKRED_SATZART=@geschaeftspartnerTyp, DEBKRED_TELNR=@telefonNr, DEBKRED_FAX=@fax, DEBKRED_EMAIL=@email, SYSTIMESTAMP= @systimestamp, SYSINDEXSTATE=@sysindexstate, DEBITOR_FAELLIGTAGE=@faelligTage, KREDITOR_ZS1FAELLIG=@zs1Faellig, KREDITOR_ZS2FAELLIG=@zs2Faellig, KREDITOR_ZS4FAELLIG=@zs4Faellig, KREDITOR_ZS5FAELLIG=@zs5Faellig,KREDITOR_ZSBRUTTO=@zsBrutto,DEBKRED_EGLAND=@UStEG, DEBKRED_EGUSTID=@UStID, DEBKRED_SDDUID=@adressatID, SYSMODIFYUSER=@sysmodifyuser WHERE DEBKRED_ID = @debkredID AND SYSINDEXSTATE <= 65000", ConApiConnection.SqlConnection))
                                     {
                                         // The update rewrites address, main bank, contact, VAT and
                                         // the fixed fields, so the due-date columns are emptied.
@@ -650,8 +649,9 @@ namespace DMSStammdatenNorvoVio.Data
                     {
                         // Example: Nachname "Meier" and Vorname "Anna" give "Meier, Anna".
                         debkredBez = ((NatuerlichePerson)geschaeftspartner.Adressat).Nachname + ", " + ((NatuerlichePerson)geschaeftspartner.Adressat).Vorname;
-                        // TrimEnd removes only commas that stand at the very end of the string.
-                        debkredBez = debkredBez.TrimEnd(',');
+                        // TrimEnd removes the comma and blank left by an empty Vorname: "Meier, "
+                        // gives "Meier".
+                        debkredBez = debkredBez.TrimEnd(',', ' ');
                     }
 
                     if (typ == AdressatTyp.UnternehmenVereinigung)

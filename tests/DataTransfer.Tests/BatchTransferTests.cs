@@ -83,6 +83,18 @@ namespace DataTransfer.Tests
         }
 
         [Fact]
+        public void PartnerUpdateLeavesRowsAboveTheIndexLimit()
+        {
+            Execute("INSERT INTO N_DEBKRED (DEBKRED_ID, DEBKRED_BEZ, SYSINDEXSTATE) VALUES ('000001001D000000000010001', 'Alt', 0)");
+            Execute("INSERT INTO N_DEBKRED (DEBKRED_ID, DEBKRED_BEZ, SYSINDEXSTATE) VALUES ('000001001D000000000010001', 'Entfernt', 65001)");
+
+            RunBatch(BatchData.Options());
+
+            Assert.Equal(new[] { "Meier, Anna|0", "Entfernt|65001" },
+                Rows("SELECT DEBKRED_BEZ, SYSINDEXSTATE FROM N_DEBKRED WHERE DEBKRED_ID = '000001001D000000000010001' ORDER BY SYSINDEXSTATE"));
+        }
+
+        [Fact]
         public void SinglePartnerRunTransfersOnlyThatPartner()
         {
             DataTransferOptions options = BatchData.Options();
@@ -100,11 +112,14 @@ namespace DataTransfer.Tests
         {
             DataTransferOptions options = BatchData.Options();
             options.GeschaeftspartnerKompakt = true;
+            // A post box, and a VAT id that holds only a blank.
+            _data.Replace("Geschaeftspartner.xml", "Ort=\"München\" />", "Ort=\"München\" Postfach=\"10 20 30\" />");
+            _data.Replace("Geschaeftspartner.xml", "BezeichnungKurz=\"Muster\"", "BezeichnungKurz=\"Muster\" UStId=\" \"");
 
             RunBatch(options);
 
-            Assert.Equal(new[] { "000001001D000000000010001|Anna Meier|D|DE|123456789", "000001001D000000000010002|Muster GmbH|D||",
-                "000001001D000000000010003|Verein Sport|D||" }, Rows("SELECT DEBKRED_ID, DEBKRED_BEZ, DEBKRED_SATZART, DEBKRED_EGLAND, DEBKRED_EGUSTID FROM N_DEBKRED ORDER BY DEBKRED_ID"));
+            Assert.Equal(new[] { "000001001D000000000010001|Anna Meier|D|DE|123456789|", "000001001D000000000010002|Muster GmbH|D|||10 20 30",
+                "000001001D000000000010003|Verein Sport|D|||" }, Rows("SELECT DEBKRED_ID, DEBKRED_BEZ, DEBKRED_SATZART, DEBKRED_EGLAND, DEBKRED_EGUSTID, DEBKRED_POSTFACH FROM N_DEBKRED ORDER BY DEBKRED_ID"));
             Assert.Equal(0, Count("N_DEBKRED_KONTO"));
         }
 
