@@ -131,9 +131,9 @@ namespace DMSStammdatenNorvoVio.Data
                                 countArtikel = (Int32)command.ExecuteScalar();
                             }
 
-                            // Any count other than exactly 1, including 0 and several matches,
-                            // leads to the insert branch.
-                            if (countArtikel == 1)
+                            // One or more matches are updated; only a count of 0 leads to the
+                            // insert branch.
+                            if (countArtikel >= 1)
                             {
                                 // Only the name, the number and the timestamp are refreshed, and
                                 // SYSINDEXSTATE is reset to 0. MANDANT_ID, ARTIKEL_ID and

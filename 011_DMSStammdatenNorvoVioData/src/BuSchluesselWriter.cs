@@ -114,8 +114,8 @@ namespace DMSStammdatenNorvoVio.Data
                             countArtikel = (Int32)command.ExecuteScalar();
                         }
 
-                        // Exactly one match updates. Zero or several matches insert a new row.
-                        if (countArtikel == 1)
+                        // One or more matches are updated; with none a new row is inserted.
+                        if (countArtikel >= 1)
                         {
                             // The update keeps SYSINDEXSTATE as stored but overwrites
                             // SYSMODIFYUSER, unlike the article update.

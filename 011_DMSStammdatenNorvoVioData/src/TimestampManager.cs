@@ -1,8 +1,8 @@
 /*
  * Reads and writes a timestamp for each pair of category and value in the table
  * N_STAMMDATEN_TIMESTAMPS, using a SQL connection taken from the work item's services.
- * SaveTimestamp first counts the matching rows and then either updates the match or inserts a new
- * row. GetTimestamp reads the stored moment back, or returns a fixed fallback date. Both methods
+ * SaveTimestamp first counts the matching rows and then either updates the matches or inserts a
+ * new row. GetTimestamp reads the stored moment back, or returns a fixed fallback date. Both methods
  * skip the database entirely when the connection's SqlConnection is null.
  */
 using System;
@@ -51,9 +51,8 @@ namespace DMSStammdatenNorvoVio.Data
                     // works.
                     rowCount = (int) cmd.ExecuteScalar();
                 }
-                // Only exactly one match leads to an update. A count of 0, or of 2 or more, falls
-                // through to the insert, so duplicate pairs gain yet another row.
-                if (rowCount == 1)
+                // One or more matches are updated; only a count of 0 falls through to the insert.
+                if (rowCount >= 1)
                 {
                     using (SqlCommand cmd = new SqlCommand("UPDATE N_STAMMDATEN_TIMESTAMPS SET "
                         + "TIMESTAMP=@timestamp "
