@@ -140,6 +140,9 @@ namespace DMSStammdatenNorvoVio.Data
                 // that case nothing is written, but the total is still reported.
                 TransferResult transferResult = new TransferResult();
                 transferResult.CountTotal = sachkonten.Rows.Count;
+                // A cancel requested before this client's accounts ends the save here.
+                if (CheckWaitingCanceled(waitDialog, transferResult))
+                    return transferResult;
 
                 // Without a SQL connection the batch is skipped and no error is raised.
                 if (this.ConApiConnection.SqlConnection != null)
@@ -232,6 +235,9 @@ namespace DMSStammdatenNorvoVio.Data
                     // whole save.
                     foreach (DataRow dr in hauptFunktionerg.Rows)
                     {
+                        if (CheckWaitingCanceled(waitDialog, transferResult))
+                            break;
+
                         var functionErgaenzung = dr["FunktionsErgaenzung"].ToString();
                         var functionerErgälnzungText = dr["FunktionsErgaenzungText"].ToString();
                         // A decimal comma becomes a point, e.g. 19,5 becomes 19.5; the value is
@@ -258,9 +264,9 @@ namespace DMSStammdatenNorvoVio.Data
                             dataExist = (int)queryCommand.ExecuteScalar();
                         }
 
-                        // Only a count of exactly 1 takes the update path; a count of 0, or any
-                        // count above 1, takes the insert path.
-                        if (dataExist == 1)
+                        // A count of 1 or more takes the update path; only a count of 0 takes the
+                        // insert path.
+                        if (dataExist >= 1)
                         {
                             // The update matches on supplement and client without the
                             // SYSINDEXSTATE filter, writes a fresh GUID as SYSROWID and sets the
@@ -367,15 +373,15 @@ namespace DMSStammdatenNorvoVio.Data
                         var ifeVon = dr["IFEVON"].ToString();
                         var ifeBis = dr["IFEBIS"].ToString();
                         var iFktBeschr = dr["IFKTBESCHR"].ToString();
-                        var beschriftung = dr["BESCHRIFTUNG"].ToString().Replace("'", "''");
+                        var beschriftung = dr["BESCHRIFTUNG"].ToString();
                         var skiBeschriftung = dr["SKIBESCHRIFTUNG"].ToString();
-                        var kontenzweck = dr["KONTENZWECK"].ToString().Replace("'", "''");
-                        var skiKontenzweck = dr["SIKONTENZWECK"].ToString().Replace("'", "''");
+                        var kontenzweck = dr["KONTENZWECK"].ToString();
+                        var skiKontenzweck = dr["SIKONTENZWECK"].ToString();
                         var oposFunktion = dr["OPOSFUNKTION"].ToString();
                         var automAusglBelegfeld1 = dr["AutomAusglBelegfeld1"].ToString();
                         var kontenzweckNr = dr["KONTENZWECKNR"].ToString();
                         var anspFkt = dr["ANSPFKT"].ToString();
-                        var skiAnspFkt = dr["SKIANSPFKT"].ToString().Replace("'", "''");
+                        var skiAnspFkt = dr["SKIANSPFKT"].ToString();
 
                         // Daten anlegen
                         using (var insertCommand = new SqlCommand("INSERT INTO N_KONTENPLAN ( SYSROWID, SYSTIMESTAMP, FunktionsErgaenzung, WJ, KTOVON, KTOBIS, STRECHTYP, HAUPTFUNKTIONTYP, HAUPTFUNKTIONNR, F2PROZ, F2PROZNKS, F2KTO1, F2KTO2, SKIKTOFKT, IHFTYP, IHFNR, IFEVON,  IFEBIS, IFKTBESCHR, BESCHRIFTUNG, SKIBESCHRIFTUNG, KONTENZWECK, SIKONTENZWECK, OPOSFUNKTION, AUTOMAUSGLBELEGFELD1, KONTENZWECKNR, ANSPFKT, SKIANSPFKT, MANDANT_NR, SYSINDEXSTATE) VALUES (@sysrowid, @systimestamp, @funktionsergaenzung, @wj, @ktoVon, @ktoBis, @stRechTyp, @hauptfunktionTyp, @hauptfunktionNr, @f2Proz, @f2ProzNKS, @f2Kto1, @f2Kto2, @skiKtoFkt, @ihfTyp, @ihfNr, @ifeVon, @ifeBis, @iFktBeschr, @beschriftung, @skiBeschriftung, @kontenzweck, @skiKontenzweck, @oposFunktion, @automAusglBelegfeld1, @kontenzweckNr, @anspFkt, @skiAnspFkt, @mandant, @sysindexstate )", ConApiConnection.SqlConnection))

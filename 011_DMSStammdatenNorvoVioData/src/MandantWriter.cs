@@ -87,15 +87,17 @@ namespace DMSStammdatenNorvoVio.Data
 
                             mandantBez = mandant.MandantBez;
                             mandantNr = mandant.MandantNr;
-                            mandantOrt = mandant.MandantOrt;
-                            mandantPlz = mandant.MandantPLZ;
-                            mandantStrasse = mandant.MandantStr;
+                            // A missing address part or VAT method is written as an empty text; a
+                            // null parameter value would not be sent at all.
+                            mandantOrt = mandant.MandantOrt ?? "";
+                            mandantPlz = mandant.MandantPLZ ?? "";
+                            mandantStrasse = mandant.MandantStr ?? "";
                             // Status is bound only by the INSERT, so an update keeps the existing
                             // status.
                             mandantStatus = "aktiv";
                             // WICHTIG Länger als 9 Stellen erzeugt Fehler bei Datenbank und Übertragung
                             mandantId = new string('0', 9-mandant.MandantNr.Length) + mandant.MandantNr;
-                            mandantUStBesteuerung = mandant.UStBesteuerung;
+                            mandantUStBesteuerung = mandant.UStBesteuerung ?? "";
 
                             // The key pads MandantNr to nine digits, e.g. 4711 becomes 000004711.
                             // A longer number makes the padding count negative, which throws
@@ -112,9 +114,9 @@ namespace DMSStammdatenNorvoVio.Data
                                 countExists = (int)checkExistingMandantRowCmd.ExecuteScalar();
                             }
 
-                            // Exactly one existing row leads to an UPDATE; zero rows, and also
-                            // more than one, lead to an INSERT.
-                            if (countExists == 1)
+                            // One or more existing rows lead to an UPDATE; zero rows lead to an
+                            // INSERT.
+                            if (countExists >= 1)
                             {
                                 // Rewrites name, number, address, VAT method and timestamp, but
                                 // keeps MANDANT_STATUS, SYSMODIFYUSER and SYSROWID.
