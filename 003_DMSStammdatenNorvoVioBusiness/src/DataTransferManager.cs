@@ -5,7 +5,8 @@
  * entries. Any section result of Error returns from the whole run at once, so later sections are
  * skipped. Providers and writers are resolved lazily from the work item's services and cached in
  * fields, so one instance reuses them across runs. Business partner transfers store a timestamp
- * per client, and later delta runs read it back to limit what is fetched.
+ * per client (a single-partner transfer per partner), and later delta runs read the client's back
+ * to limit what is fetched.
  */
 using System;
 using System.Collections;
@@ -31,11 +32,10 @@ namespace DMSStammdatenNorvoVio.Business
 	{
 		private WorkItem _workItem;
         /// <summary>
-        /// Set only when exactly one of customers or suppliers is chosen. Otherwise it keeps its
-        /// earlier value: the enum default on the first run, or whatever a previous run on this
-        /// instance left.
+        /// Set for each run: the chosen type when exactly one of customers or suppliers is chosen,
+        /// otherwise null, which reads partners of both types.
         /// </summary>
-        private GeschaeftspartnerTyp _geschaeftspartnerTyp;
+        private GeschaeftspartnerTyp? _geschaeftspartnerTyp;
 
 		private IMandantDataProvider _mandantDataProvider;
         private IMandantWriter _mandantWriter;
@@ -197,7 +197,8 @@ namespace DMSStammdatenNorvoVio.Business
                     // never later than the start of the read.
                     var jetzt = DateTime.Now;
 					// If both customers and suppliers are selected, or neither is, this branch is
-					// skipped and _geschaeftspartnerTyp is left unchanged.
+					// skipped and _geschaeftspartnerTyp stays null.
+					_geschaeftspartnerTyp = null;
 					if (dataTransferOptions.KundenUebernehmen != dataTransferOptions.LieferantenUebernehmen)
 					{
 						if (dataTransferOptions.KundenUebernehmen)
@@ -244,11 +245,12 @@ namespace DMSStammdatenNorvoVio.Business
 							return;
 						}
 
-						// The delta timestamp advances only when at least one partner was saved. A
-						// run that saves nothing therefore leaves the next delta window unchanged.
+						// The timestamp is kept under the partner's GUID, only when it was saved; the
+						// client's delta timestamp stays, so its other changed partners are still
+						// read by the next delta run.
 						if (geschaeftspartnerTransferResult.CountSuccessful > 0)
 						{
-							TimestampManager.SaveTimestamp("Geschaeftspartner", dataTransferOptions.MandantGuid.ToString(), jetzt);
+							TimestampManager.SaveTimestamp("Geschaeftspartner", dataTransferOptions.GeschaeftspartnerGuid.ToString(), jetzt);
 						}
 
 					}                   
@@ -428,7 +430,7 @@ namespace DMSStammdatenNorvoVio.Business
 		    else
 		    {
 		        // The compact variant reads and saves GeschaeftspartnerKompakt items. Both
-		        // variants filter by _geschaeftspartnerTyp and the delta timestamp.
+		        // variants filter by _geschaeftspartnerTyp, when set, and the delta timestamp.
 		        if (dataTransferOptions.GeschaeftspartnerKompakt)
 		        {
 		            IEnumerable<GeschaeftspartnerKompakt> geschaeftspartner = 

@@ -60,7 +60,7 @@ namespace DMSStammdatenNorvoVio.Data
         /// Auserlese alle Geschaeftspartner eines Torderel Mandanten (mandantNr).
         /// </summary>
         /// <param name="changedDate">Filtert die gelieferten Daten so, dass nur Einträge angezeigt werden, die nach dem hier angegebenen Datum geändert wurden.</param>
-        private IEnumerable<Geschaeftspartner> GetGeschaeftspartner(IWaitDialog waitingDialog, string mandantNr, GeschaeftspartnerTyp geschaeftspartnerTyp, DateTime? changedDate = null)
+        private IEnumerable<Geschaeftspartner> GetGeschaeftspartner(IWaitDialog waitingDialog, string mandantNr, GeschaeftspartnerTyp? geschaeftspartnerTyp, DateTime? changedDate = null)
         {
             // Stays null when no row matches or SddId is empty, so callers get null rather than an
             // empty sequence.
@@ -98,7 +98,7 @@ namespace DMSStammdatenNorvoVio.Data
         /// Auserlese alle Geschaeftspartner (Kompakt) eines Torderel Mandanten (mandantNr).
         /// </summary>
         /// <param name="changedDate">Filtert die gelieferten Daten so, dass nur Einträge angezeigt werden, die nach dem hier angegebenen Datum geändert wurden.</param>
-        private IEnumerable<GeschaeftspartnerKompakt> GetGeschaeftspartnerKompakt(IWaitDialog waitingDialog, string mandantNr, GeschaeftspartnerTyp geschaeftspartnerTyp, DateTime? changedDate = null)
+        private IEnumerable<GeschaeftspartnerKompakt> GetGeschaeftspartnerKompakt(IWaitDialog waitingDialog, string mandantNr, GeschaeftspartnerTyp? geschaeftspartnerTyp, DateTime? changedDate = null)
         {
             // Null when the client number is unknown or has no SddId, exactly as in the
             // full-record variant.
@@ -160,7 +160,7 @@ namespace DMSStammdatenNorvoVio.Data
         /// Auserlese alle Geschaeftspartner eines Torderel Mandanten (companyID).
         /// </summary>
         /// <param name="changedDate">Filtert die gelieferten Daten so, dass nur Einträge angezeigt werden, die nach dem hier angegebenen Datum geändert wurden.</param>
-        public IEnumerable<Geschaeftspartner> GetGeschaeftspartner(IWaitDialog waitingDialog, Guid companyID, GeschaeftspartnerTyp geschaeftspartnerTyp, DateTime? changedDate = null)
+        public IEnumerable<Geschaeftspartner> GetGeschaeftspartner(IWaitDialog waitingDialog, Guid companyID, GeschaeftspartnerTyp? geschaeftspartnerTyp, DateTime? changedDate = null)
         {
             // The trace scope covers the whole call and is disposed on every return path.
             using (Torderel.Framework.Diagnostics.IMethodTrace methodTracer = Torderel.Framework.Diagnostics.Tracer.TraceMethod(Torderel.Framework.Diagnostics.Level.Verbose, Namespace.TraceCategory, this, companyID, changedDate))
@@ -176,11 +176,11 @@ namespace DMSStammdatenNorvoVio.Data
                     // is requested.
                     if (changedDate.HasValue)
                     {
-                        geschaeftspartners = businessPartnerService.GetBusinessPartners<Geschaeftspartner>().FromCompany(companyID).ChangedSince(changedDate.Value).Execute().Where(gp => gp.Typ == geschaeftspartnerTyp);
+                        geschaeftspartners = businessPartnerService.GetBusinessPartners<Geschaeftspartner>().FromCompany(companyID).ChangedSince(changedDate.Value).Execute().Where(gp => geschaeftspartnerTyp == null || gp.Typ == geschaeftspartnerTyp);
                     }
                     else
                     {
-                        geschaeftspartners = businessPartnerService.GetBusinessPartners<Geschaeftspartner>().FromCompany(companyID).Execute().Where(gp => gp.Typ == geschaeftspartnerTyp);
+                        geschaeftspartners = businessPartnerService.GetBusinessPartners<Geschaeftspartner>().FromCompany(companyID).Execute().Where(gp => geschaeftspartnerTyp == null || gp.Typ == geschaeftspartnerTyp);
                     }
                 }
                 catch (Exception exc)
@@ -197,7 +197,7 @@ namespace DMSStammdatenNorvoVio.Data
         /// Auserlese alle Geschaeftspartner vom type GeschaeftspartnerKompakt eines Torderel Mandanten (companyID).
         /// </summary>
         /// <param name="changedDate">Filtert die gelieferten Daten so, dass nur Einträge angezeigt werden, die nach dem hier angegebenen Datum geändert wurden.</param>
-        public IEnumerable<GeschaeftspartnerKompakt> GetGeschaeftspartnerKompakt(IWaitDialog waitingDialog, Guid companyID, GeschaeftspartnerTyp geschaeftspartnerTyp, DateTime? changedDate = null)
+        public IEnumerable<GeschaeftspartnerKompakt> GetGeschaeftspartnerKompakt(IWaitDialog waitingDialog, Guid companyID, GeschaeftspartnerTyp? geschaeftspartnerTyp, DateTime? changedDate = null)
         {
             using (Torderel.Framework.Diagnostics.IMethodTrace methodTracer = Torderel.Framework.Diagnostics.Tracer.TraceMethod(Torderel.Framework.Diagnostics.Level.Verbose, Namespace.TraceCategory, this, companyID, changedDate))
             {
@@ -212,11 +212,11 @@ namespace DMSStammdatenNorvoVio.Data
                     {
                         // Same query shape as the full-record method, but built through
                         // GetBusinessPartnersCompact, so compact records are returned.
-                        geschaeftspartners = businessPartnerService.GetBusinessPartnersCompact<GeschaeftspartnerKompakt>().FromCompany(companyID).ChangedSince(changedDate.Value).Execute().Where(gp => gp.GeschaeftspartnerTyp == geschaeftspartnerTyp);
+                        geschaeftspartners = businessPartnerService.GetBusinessPartnersCompact<GeschaeftspartnerKompakt>().FromCompany(companyID).ChangedSince(changedDate.Value).Execute().Where(gp => geschaeftspartnerTyp == null || gp.GeschaeftspartnerTyp == geschaeftspartnerTyp);
                     }
                     else
                     {
-                        geschaeftspartners = businessPartnerService.GetBusinessPartnersCompact<GeschaeftspartnerKompakt>().FromCompany(companyID).Execute().Where(gp => gp.GeschaeftspartnerTyp == geschaeftspartnerTyp);
+                        geschaeftspartners = businessPartnerService.GetBusinessPartnersCompact<GeschaeftspartnerKompakt>().FromCompany(companyID).Execute().Where(gp => geschaeftspartnerTyp == null || gp.GeschaeftspartnerTyp == geschaeftspartnerTyp);
                     }
                 }
                 catch (Exception exc)

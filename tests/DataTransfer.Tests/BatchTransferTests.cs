@@ -105,6 +105,21 @@ namespace DataTransfer.Tests
 
             Assert.Equal(new[] { "000001001D000000000010002|Muster GmbH" }, Rows("SELECT DEBKRED_ID, DEBKRED_BEZ FROM N_DEBKRED"));
             Assert.Equal(1, Count("N_DEBKRED_KONTO"));
+
+            // The client's delta mark stays, so a later delta run still reads its other partners.
+            RunBatch(BatchData.Options());
+            Assert.Equal(3, Count("N_DEBKRED"));
+        }
+
+        [Fact]
+        public void CustomersAndSuppliersRunTransfersBothKinds()
+        {
+            DataTransferOptions options = BatchData.Options();
+            options.LieferantenUebernehmen = true;
+
+            RunBatch(options);
+
+            Assert.Equal(new[] { "D", "D", "D", "K" }, Rows("SELECT DEBKRED_SATZART FROM N_DEBKRED ORDER BY DEBKRED_ID"));
         }
 
         [Fact]
