@@ -85,8 +85,7 @@ namespace DataTransfer.Tests
         [Fact]
         public void PartnerUpdateLeavesRowsAboveTheIndexLimit()
         {
-            Execute("INSERT INTO N_DEBKRED (DEBKRED_ID, DEBKRED_BEZ, SYSINDEXSTATE) VALUES ('000001001D000000000010001', 'Alt', 0)");
-            Execute("INSERT INTO N_DEBKRED (DEBKRED_ID, DEBKRED_BEZ, SYSINDEXSTATE) VALUES ('000001001D000000000010001', 'Entfernt', 65001)");
+            Execute("INSERT INTO N_DEBKRED (DEBKRED_ID, DEBKRED_BEZ, SYSINDEXSTATE) VALUES ('000001001D000000000010001', 'Alt', 0), ('000001001D000000000010001', 'Entfernt', 65001)");
 
             RunBatch(BatchData.Options());
 
