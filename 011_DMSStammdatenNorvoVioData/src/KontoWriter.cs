@@ -79,10 +79,9 @@ namespace DMSStammdatenNorvoVio.Data
             // catch below.
             using (Tracer.TraceMethod(Tracer.Info, Namespace.TraceCategory, this, kontoInformationen.MandantNr))
             {
-                // Any exception from the three saves is traced and swallowed, and the method then
-                // returns null, so callers must treat null as failure. This method opens no
-                // transaction of its own, so rows written by an earlier step remain when a later
-                // step throws.
+                // Any exception from the three saves is traced, and the method then returns a
+                // result with ResultCode.Error. Rows written by an earlier step remain when a
+                // later step throws.
                 try
                 {
                     // General ledger accounts are always written first, and their result is the
@@ -119,7 +118,7 @@ namespace DMSStammdatenNorvoVio.Data
             }
 
             // Reached only after an exception was caught above.
-            return null;
+            return new TransferResult(ResultCode.Error);
         }
 
         #endregion
@@ -141,6 +140,9 @@ namespace DMSStammdatenNorvoVio.Data
                 // that case nothing is written, but the total is still reported.
                 TransferResult transferResult = new TransferResult();
                 transferResult.CountTotal = sachkonten.Rows.Count;
+                // A cancel requested before this client's accounts ends the save here.
+                if (CheckWaitingCanceled(waitDialog, transferResult))
+                    return transferResult;
 
                 // Without a SQL connection the batch is skipped and no error is raised.
                 if (this.ConApiConnection.SqlConnection != null)
@@ -192,7 +194,7 @@ namespace DMSStammdatenNorvoVio.Data
                         saveSachkonten.Parameters.AddWithValue("@mandant", mandant);
                         saveSachkonten.CommandTimeout = 0; //0 = kein Zeitlimit
                         // Any SQL error propagates to SaveKontoDaten, which traces it and returns
-                        // null.
+                        // an error result.
                         saveSachkonten.ExecuteNonQuery();
                     }
                 }
@@ -233,6 +235,9 @@ namespace DMSStammdatenNorvoVio.Data
                     // whole save.
                     foreach (DataRow dr in hauptFunktionerg.Rows)
                     {
+                        if (CheckWaitingCanceled(waitDialog, transferResult))
+                            break;
+
                         var functionErgaenzung = dr["FunktionsErgaenzung"].ToString();
                         var functionerErgälnzungText = dr["FunktionsErgaenzungText"].ToString();
                         // A decimal comma becomes a point, e.g. 19,5 becomes 19.5; the value is
@@ -259,9 +264,9 @@ namespace DMSStammdatenNorvoVio.Data
                             dataExist = (int)queryCommand.ExecuteScalar();
                         }
 
-                        // Only a count of exactly 1 takes the update path; a count of 0, or any
-                        // count above 1, takes the insert path.
-                        if (dataExist == 1)
+                        // A count of 1 or more takes the update path; only a count of 0 takes the
+                        // insert path.
+                        if (dataExist >= 1)
                         {
                             // The update matches on supplement and client without the
                             // SYSINDEXSTATE filter, writes a fresh GUID as SYSROWID and sets the
@@ -327,14 +332,17 @@ namespace DMSStammdatenNorvoVio.Data
 
                 if (this.ConApiConnection.SqlConnection != null)
                 {
+                    // Disposed without the commit below, the transaction rolls back the delete and
+                    // the inserts made before a failed insert.
+                    using var transaction = ConApiConnection.SqlConnection.BeginTransaction();
                     //erst alle Kontenpläne der Mandanten löschen
                     using (var deleteCommand = new SqlCommand())
                     {
                         // The client's whole chart is deleted first, so afterwards the table holds
                         // exactly the rows passed in, and an empty input leaves the client with no
-                        // chart. No transaction is opened here, so a failed insert leaves only the
-                        // rows inserted before it.
+                        // chart. A failed insert leaves the client's chart as it was.
                         deleteCommand.Connection = ConApiConnection.SqlConnection;
+                        deleteCommand.Transaction = transaction;
                         deleteCommand.CommandText = "DELETE FROM N_KONTENPLAN WHERE MANDANT_NR = @mandant";
                         deleteCommand.Parameters.Add(new SqlParameter("mandant", mandant));
                         deleteCommand.ExecuteNonQuery();
@@ -365,19 +373,20 @@ namespace DMSStammdatenNorvoVio.Data
                         var ifeVon = dr["IFEVON"].ToString();
                         var ifeBis = dr["IFEBIS"].ToString();
                         var iFktBeschr = dr["IFKTBESCHR"].ToString();
-                        var beschriftung = dr["BESCHRIFTUNG"].ToString().Replace("'", "''");
+                        var beschriftung = dr["BESCHRIFTUNG"].ToString();
                         var skiBeschriftung = dr["SKIBESCHRIFTUNG"].ToString();
-                        var kontenzweck = dr["KONTENZWECK"].ToString().Replace("'", "''");
-                        var skiKontenzweck = dr["SIKONTENZWECK"].ToString().Replace("'", "''");
+                        var kontenzweck = dr["KONTENZWECK"].ToString();
+                        var skiKontenzweck = dr["SIKONTENZWECK"].ToString();
                         var oposFunktion = dr["OPOSFUNKTION"].ToString();
                         var automAusglBelegfeld1 = dr["AutomAusglBelegfeld1"].ToString();
                         var kontenzweckNr = dr["KONTENZWECKNR"].ToString();
                         var anspFkt = dr["ANSPFKT"].ToString();
-                        var skiAnspFkt = dr["SKIANSPFKT"].ToString().Replace("'", "''");
+                        var skiAnspFkt = dr["SKIANSPFKT"].ToString();
 
                         // Daten anlegen
                         using (var insertCommand = new SqlCommand("INSERT INTO N_KONTENPLAN ( SYSROWID, SYSTIMESTAMP, FunktionsErgaenzung, WJ, KTOVON, KTOBIS, STRECHTYP, HAUPTFUNKTIONTYP, HAUPTFUNKTIONNR, F2PROZ, F2PROZNKS, F2KTO1, F2KTO2, SKIKTOFKT, IHFTYP, IHFNR, IFEVON,  IFEBIS, IFKTBESCHR, BESCHRIFTUNG, SKIBESCHRIFTUNG, KONTENZWECK, SIKONTENZWECK, OPOSFUNKTION, AUTOMAUSGLBELEGFELD1, KONTENZWECKNR, ANSPFKT, SKIANSPFKT, MANDANT_NR, SYSINDEXSTATE) VALUES (@sysrowid, @systimestamp, @funktionsergaenzung, @wj, @ktoVon, @ktoBis, @stRechTyp, @hauptfunktionTyp, @hauptfunktionNr, @f2Proz, @f2ProzNKS, @f2Kto1, @f2Kto2, @skiKtoFkt, @ihfTyp, @ihfNr, @ifeVon, @ifeBis, @iFktBeschr, @beschriftung, @skiBeschriftung, @kontenzweck, @skiKontenzweck, @oposFunktion, @automAusglBelegfeld1, @kontenzweckNr, @anspFkt, @skiAnspFkt, @mandant, @sysindexstate )", ConApiConnection.SqlConnection))
                         {
+                            insertCommand.Transaction = transaction;
                             // Each row gets its own GUID as SYSROWID, while all rows in one call
                             // share the timestamp.
                             insertCommand.Parameters.Add(new SqlParameter("sysrowid", Guid.NewGuid().ToString()));
@@ -417,6 +426,7 @@ namespace DMSStammdatenNorvoVio.Data
                             SetWaitingSubText(waitDialog, string.Format("Kontenplan für Unternehmen {0}: {1} von {2}", mandant, ++count, kontenplan.Rows.Count));
                         }
                     }
+                    transaction.Commit();
                 }
             }
         }

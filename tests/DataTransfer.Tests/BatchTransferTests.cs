@@ -66,6 +66,33 @@ namespace DataTransfer.Tests
             Assert.True(Timestamp() > firstMark);
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void APartnerThatFailsToSaveLeavesTheDeltaMarkUnset(bool kompakt)
+        {
+            _data.Replace("Geschaeftspartner.xml", "Verein Sport", new string('V', 120));
+            DataTransferOptions options = BatchData.Options();
+            options.GeschaeftspartnerKompakt = kompakt;
+
+            RunBatch(options);
+
+            // The run ends as failed, so the next delta run reads the partners again.
+            Assert.Equal(2, Count("N_DEBKRED"));
+            Assert.Equal(0, Count("N_STAMMDATEN_TIMESTAMPS"));
+        }
+
+        [Fact]
+        public void PartnerUpdateLeavesRowsAboveTheIndexLimit()
+        {
+            Execute("INSERT INTO N_DEBKRED (DEBKRED_ID, DEBKRED_BEZ, SYSINDEXSTATE) VALUES ('000001001D000000000010001', 'Alt', 0), ('000001001D000000000010001', 'Entfernt', 65001)");
+
+            RunBatch(BatchData.Options());
+
+            Assert.Equal(new[] { "Meier, Anna|0", "Entfernt|65001" },
+                Rows("SELECT DEBKRED_BEZ, SYSINDEXSTATE FROM N_DEBKRED WHERE DEBKRED_ID = '000001001D000000000010001' ORDER BY SYSINDEXSTATE"));
+        }
+
         [Fact]
         public void SinglePartnerRunTransfersOnlyThatPartner()
         {
@@ -77,6 +104,21 @@ namespace DataTransfer.Tests
 
             Assert.Equal(new[] { "000001001D000000000010002|Muster GmbH" }, Rows("SELECT DEBKRED_ID, DEBKRED_BEZ FROM N_DEBKRED"));
             Assert.Equal(1, Count("N_DEBKRED_KONTO"));
+
+            // The client's delta mark stays, so a later delta run still reads its other partners.
+            RunBatch(BatchData.Options());
+            Assert.Equal(3, Count("N_DEBKRED"));
+        }
+
+        [Fact]
+        public void CustomersAndSuppliersRunTransfersBothKinds()
+        {
+            DataTransferOptions options = BatchData.Options();
+            options.LieferantenUebernehmen = true;
+
+            RunBatch(options);
+
+            Assert.Equal(new[] { "D", "D", "D", "K" }, Rows("SELECT DEBKRED_SATZART FROM N_DEBKRED ORDER BY DEBKRED_ID"));
         }
 
         [Fact]
@@ -84,12 +126,37 @@ namespace DataTransfer.Tests
         {
             DataTransferOptions options = BatchData.Options();
             options.GeschaeftspartnerKompakt = true;
+            // A post box, and a VAT id that holds only a blank.
+            _data.Replace("Geschaeftspartner.xml", "Ort=\"München\" />", "Ort=\"München\" Postfach=\"10 20 30\" />");
+            _data.Replace("Geschaeftspartner.xml", "BezeichnungKurz=\"Muster\"", "BezeichnungKurz=\"Muster\" UStId=\" \"");
 
             RunBatch(options);
 
-            Assert.Equal(new[] { "000001001D000000000010001|Anna Meier|D|DE|123456789", "000001001D000000000010002|Muster GmbH|D||",
-                "000001001D000000000010003|Verein Sport|D||" }, Rows("SELECT DEBKRED_ID, DEBKRED_BEZ, DEBKRED_SATZART, DEBKRED_EGLAND, DEBKRED_EGUSTID FROM N_DEBKRED ORDER BY DEBKRED_ID"));
+            Assert.Equal(new[] { "000001001D000000000010001|Anna Meier|D|DE|123456789|", "000001001D000000000010002|Muster GmbH|D|||10 20 30",
+                "000001001D000000000010003|Verein Sport|D|||" }, Rows("SELECT DEBKRED_ID, DEBKRED_BEZ, DEBKRED_SATZART, DEBKRED_EGLAND, DEBKRED_EGUSTID, DEBKRED_POSTFACH FROM N_DEBKRED ORDER BY DEBKRED_ID"));
             Assert.Equal(0, Count("N_DEBKRED_KONTO"));
+        }
+
+        [Fact]
+        public void AChartRowThatFailsToSaveKeepsTheClientsChart()
+        {
+            RunBatch(BatchData.Options());
+            _data.Replace("Kontenplan.csv", "12009999;Bank", "12009999;" + new string('B', 120));
+
+            RunBatch(BatchData.Options());
+
+            Assert.Equal(new[] { "1002|1200" }, Rows("SELECT MANDANT_NR, KTOVON FROM N_KONTENPLAN WHERE MANDANT_NR = 1002"));
+        }
+
+        [Fact]
+        public void AnArticleThatFailsToSaveEndsTheRunAsFailed()
+        {
+            _data.Replace("Artikel.csv", "Schraube", new string('S', 120));
+
+            RunBatch(BatchData.Options());
+
+            // The posting keys come after the articles.
+            Assert.Equal(0, Count("N_BU_SCHLUESSEL"));
         }
 
         [Fact]
