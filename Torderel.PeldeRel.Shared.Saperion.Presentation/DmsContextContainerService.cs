@@ -18,7 +18,7 @@ namespace Torderel.PeldeRel.Shared.Saperion.Presentation
     [DmsService(typeof(IDmsContextContainerService))]
     public sealed class DmsContextContainerService : MaskBaseService, IDmsContextContainerService
     {
-        #region IDocServicesContextContainerService
+        #region IDmsContextContainerService
         /// <summary>
         /// Throws ArgumentNullException for null and DmsPresentationException when the object
         /// cannot be turned into an IMask; otherwise it returns the deserialized container, or null
@@ -73,7 +73,7 @@ namespace Torderel.PeldeRel.Shared.Saperion.Presentation
                 DmsRecorder.RecordError(OpCodes.ContextContainerServiceModule.DeleteContextContainerBasedOnMask, "NOT an IMask");
             }
         }
-        #endregion IDocServicesContextContainerService
+        #endregion IDmsContextContainerService
 
         #region Private
         private IContextContainer GetContextContainer(IMask nativeMask)

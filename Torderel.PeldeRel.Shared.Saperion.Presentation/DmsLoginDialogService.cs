@@ -39,7 +39,7 @@ namespace Torderel.PeldeRel.Shared.Saperion.Presentation
         {
             if (this.Credentials == null)
             {
-                throw new DmsPresentationException($"NO credentials present!");
+                throw new DmsPresentationException("NO credentials present!");
             }
 
             return this.Credentials;

@@ -83,7 +83,7 @@ namespace Torderel.PeldeRel.Shared.Saperion.Presentation
                         // Binds the prefix to the value of the root's xmlns attribute; when the
                         // root has no such attribute, this line throws, and the catch records and
                         // rethrows the exception.
-                        NamespaceManager.AddNamespace(SaperionNamespace, Convert.ToString(rootElement.Attributes["xmlns"].Value));
+                        NamespaceManager.AddNamespace(SaperionNamespace, rootElement.Attributes["xmlns"].Value);
                         XmlNodeList nodeList = rootElement.SelectNodes(path, NamespaceManager);
                         if (nodeList != null)
                         {
@@ -153,8 +153,7 @@ namespace Torderel.PeldeRel.Shared.Saperion.Presentation
         /// </summary>
         private string ReadDefaultPresetFromField(string field)
         {
-            string defaultPreset = string.
-                Empty;
+            string defaultPreset = string.Empty;
             XmlElement rootElement = XmlDocument.DocumentElement;
             using (IRecorderScope scope =
                 DmsRecorder.RecordScope(Reasons.DebuggingInformation,
@@ -168,7 +167,7 @@ namespace Torderel.PeldeRel.Shared.Saperion.Presentation
                         return defaultPreset;
                     }
 
-                    NamespaceManager.AddNamespace(SaperionNamespace, Convert.ToString(rootElement.Attributes["xmlns"].Value));
+                    NamespaceManager.AddNamespace(SaperionNamespace, rootElement.Attributes["xmlns"].Value);
                     string path =  BuildPathForSaperionField(field);
                     if (!string.IsNullOrEmpty(path))
                     {
@@ -266,8 +265,7 @@ namespace Torderel.PeldeRel.Shared.Saperion.Presentation
         /// </summary>
         private string ReadNameFromField(XmlNode node)
         {
-            string fieldName = string.
-                Empty;
+            string fieldName = string.Empty;
             using (IRecorderScope scope =
                 DmsRecorder.RecordScope(Reasons.DebuggingInformation,
                         OpCodes.SaperionMaskSerialization.ReadDefaultPresetFromField, "Entering Method"))

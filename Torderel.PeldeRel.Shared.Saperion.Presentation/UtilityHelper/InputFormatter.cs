@@ -134,10 +134,10 @@ namespace Torderel.PeldeRel.Shared.Saperion.Presentation.UtilityHelper
                 {
                     StringBuilder sb = new StringBuilder();
 
-                    string name = parts[0].Trim();
+                    string year = parts[0].Trim();
                     string number = parts[1].Trim();
 
-                    sb.Append(YearNumberFormatter(name));
+                    sb.Append(YearNumberFormatter(year));
                     sb.Append(" - ");
                     sb.Append(number.PadLeft(6, '0'));
                     inputString = sb.ToString();
@@ -208,18 +208,18 @@ namespace Torderel.PeldeRel.Shared.Saperion.Presentation.UtilityHelper
         /// </summary>
         public struct LawFileNumber
         {
-            public LawFileNumber(string s1, string s2, string s3, string s4)
+            public LawFileNumber(string number, string year, string location, string underlocation)
             {
-                number = s1;
-                year = s2;
-                location = s3;
-                underlocation = s4;
+                this.number = number;
+                this.year = year;
+                this.location = location;
+                this.underlocation = underlocation;
             }
 
-            public LawFileNumber(string s1, string s2)
+            public LawFileNumber(string number, string year)
             {
-                number = s1;
-                year = s2;
+                this.number = number;
+                this.year = year;
                 location = string.Empty;
                 underlocation = string.Empty;
             }
