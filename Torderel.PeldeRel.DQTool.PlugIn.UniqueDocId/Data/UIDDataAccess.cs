@@ -57,12 +57,12 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.UniqueDocId.Data
         /// <summary>
         /// Standard Constructor with one parameter
         /// </summary>
-        /// <param name="workItm">Object holding a workitem to access System services via the IWorkItem interface</param>
-        public UIDDataAccess(WorkItem workItm)
+        /// <param name="workItem">Object holding a workitem to access System services via the IWorkItem interface</param>
+        public UIDDataAccess(WorkItem workItem)
         {
             // Only stores the WorkItem and does no service lookup, so construction works even
             // before the connection manager is available.
-            WorkItem = workItm;
+            WorkItem = workItem;
         }
 
         /// <summary>
