@@ -68,7 +68,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.DokuBelegNummer.Data
             }
         }
 
-        private IDmsDatastoreManagementService dmsDatastoreManager
+        private IDmsDatastoreManagementService DatastoreManagementService
         {
             get
             {
@@ -90,10 +90,10 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.DokuBelegNummer.Data
         /// <summary>
         ///     Constructor for the DokuBelegNummerDataAccess
         /// </summary>
-        /// <param name="workItm">WorkItem on which to perform the data access.</param>
-        public DokuBelegNummerDataAccess(WorkItem workItm)
+        /// <param name="workItem">WorkItem on which to perform the data access.</param>
+        public DokuBelegNummerDataAccess(WorkItem workItem)
         {
-            WorkItem = workItm;
+            WorkItem = workItem;
         }
 
         #endregion
@@ -115,7 +115,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.DokuBelegNummer.Data
 
                 // Rows from all tables are appended in the order of tableNames; an empty list of
                 // names yields an empty result.
-                IList<DQToolDocumentResult> tempIssueList = new List<DQToolDocumentResult>();
+                IList<DQToolDocumentResult> issueDocuments = new List<DQToolDocumentResult>();
 
                 try
                 {
@@ -142,15 +142,15 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.DokuBelegNummer.Data
                                     // for example the prefix plus 4711 for XXSYSID 4711, so it
                                     // identifies both the issue and the record.
                                     doc.IssueKeys.Add(Resource.IssueKeyDokuBelegNummerIsZero + doc.XXSysId);
-                                    tempIssueList.Add(doc);
+                                    issueDocuments.Add(doc);
                                 }
                             }
                         }
                     }
                     // Reached only when every table was read; a failure in any table discards the
                     // rows already collected.
-                    scope.SetScopeReturnValue(tempIssueList);
-                    return tempIssueList;
+                    scope.SetScopeReturnValue(issueDocuments);
+                    return issueDocuments;
                 }
                 catch (Exception ex)
                 {
@@ -178,7 +178,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.DokuBelegNummer.Data
                    // Same flow as ExecuteDokuBelegNumberIsZero; only the query and the issue key
                    // prefix differ, so one record can be reported by both checks under different
                    // keys.
-                   IList<DQToolDocumentResult> tempIssueList = new List<DQToolDocumentResult>();
+                   IList<DQToolDocumentResult> issueDocuments = new List<DQToolDocumentResult>();
 
                 try
                 {
@@ -197,13 +197,13 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.DokuBelegNummer.Data
                                 {
                                     var doc = MapToDocResult(reader, tableName);
                                     doc.IssueKeys.Add(Resource.IssueKeyDuplicateDokuBelegNummer + doc.XXSysId);
-                                    tempIssueList.Add(doc);
+                                    issueDocuments.Add(doc);
                                 }
                             }
                         }
                     }
-                    scope.SetScopeReturnValue(tempIssueList);
-                    return tempIssueList;
+                    scope.SetScopeReturnValue(issueDocuments);
+                    return issueDocuments;
                 }
                 catch (Exception ex)
                 {
@@ -233,7 +233,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.DokuBelegNummer.Data
 
                 // Asks the datastore service for exactly one number for the given table; a false
                 // result means none could be obtained.
-                if (!dmsDatastoreManager.GetArchiveNumbers(tableName, 1, out docNumbers))
+                if (!DatastoreManagementService.GetArchiveNumbers(tableName, 1, out docNumbers))
                 {
                     // This exception is caught by the handler below and wrapped again, so callers
                     // receive EXC00001 with this message as the inner exception.
@@ -265,7 +265,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.DokuBelegNummer.Data
         /// Returns the zero-number query for I_ARCHIV, I_BELEG or I_KAMMER; any other name leaves
         /// the command as an empty string.
         /// </summary>
-        private string GetDokuBelegNummerIsZero(string tableNames)
+        private string GetDokuBelegNummerIsZero(string tableName)
         {
             using (
                 var scope = DmsRecorder.RecordScope(Reasons.DataAccess,
@@ -275,7 +275,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.DokuBelegNummer.Data
 
 
                 var command = string.Empty;
-                switch (tableNames)
+                switch (tableName)
                 {
                     // check issue for Archive
                     case "I_ARCHIV":
@@ -316,17 +316,17 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.DokuBelegNummer.Data
         /// rows with SYSINDEXSTATE below 65000, and the outer query returns every such row whose
         /// number occurs more than once.
         /// </summary>
-        private string GetDuplicateDokuBelegNummer(string tableNames)
+        private string GetDuplicateDokuBelegNummer(string tableName)
         {
             using (
                 var scope = DmsRecorder.RecordScope(Reasons.DataAccess,
-                    DataAccessModule.GetDuplicateDokuBelegNummer,$"{tableNames}"))
+                    DataAccessModule.GetDuplicateDokuBelegNummer,$"{tableName}"))
             {
 
      
 
-                var command = string.Empty; ;
-                switch (tableNames)
+                var command = string.Empty;
+                switch (tableName)
                 {
                     // check issue for Archive
                     case "I_ARCHIV":
