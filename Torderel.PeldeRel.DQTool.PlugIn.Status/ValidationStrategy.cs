@@ -31,7 +31,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status
         /// <summary>
         /// The DQ tool plug in status.
         /// </summary>
-        private DQToolPlugInStatus _plugInstatus;
+        private DQToolPlugInStatus _plugInStatus;
 
         /// <summary>
         /// The data access object.
@@ -80,7 +80,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status
             // Created once and shared. InitPlugInStatus fills this instance, both DataAccess
             // queries receive it, and Execute and GetStatus return it, so all of them see the same
             // state.
-            get { return _plugInstatus ?? (_plugInstatus = new DQToolPlugInStatus()); }
+            get { return _plugInStatus ?? (_plugInStatus = new DQToolPlugInStatus()); }
         }
 
         /// <summary>
@@ -339,12 +339,12 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status
                 // modify-date fields are created without an archive type.
                 DQToolCustomField docNumDms = DQToolCustomField.CreateNewDQToolCustomField("Dokumentnummer", "DOKU_NR", DQToolArchiveType.DMS, typeof(int));
                 DQToolCustomField docNumEgs = DQToolCustomField.CreateNewDQToolCustomField("Dokumentnummer", "DOKU_NR", DQToolArchiveType.EGS, typeof(int));
-                DQToolCustomField boNumEgs = DQToolCustomField.CreateNewDQToolCustomField("Dokumentnummer", "BELEG_NR", DQToolArchiveType.Boerse, typeof(int));
+                DQToolCustomField boNumBoerse = DQToolCustomField.CreateNewDQToolCustomField("Dokumentnummer", "BELEG_NR", DQToolArchiveType.Boerse, typeof(int));
                 DQToolCustomField mandantNum = DQToolCustomField.CreateNewDQToolCustomField("Mandantennummer", "MANDANT_NR", typeof(int));
                 DQToolCustomField mandantName = DQToolCustomField.CreateNewDQToolCustomField("Mandantenbezeichnung", "MANDANT_BEZ");
                 DQToolCustomField docStateDms = DQToolCustomField.CreateNewDQToolCustomField("Status", "DOKU_STATUS", DQToolArchiveType.DMS);
                 DQToolCustomField docStateEgs = DQToolCustomField.CreateNewDQToolCustomField("Status", "DOKU_STATUS", DQToolArchiveType.EGS);
-                DQToolCustomField boStateEgs = DQToolCustomField.CreateNewDQToolCustomField("Status", "BELEG_STATUS", DQToolArchiveType.Boerse);
+                DQToolCustomField boStateBoerse = DQToolCustomField.CreateNewDQToolCustomField("Status", "BELEG_STATUS", DQToolArchiveType.Boerse);
                 DQToolCustomField archive = DQToolCustomField.CreateNewDQToolCustomField("Archiv", "TYPE", DQToolArchiveType.None, false, true);
                 DQToolCustomField subjectNdmsDoku = DQToolCustomField.CreateNewDQToolCustomField("Betreff", "BETREFF", DQToolArchiveType.DMS);
                 DQToolCustomField subjectNdmsDokuEgs = DQToolCustomField.CreateNewDQToolCustomField("Betreff", "BETREFF", DQToolArchiveType.EGS);
@@ -363,13 +363,13 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status
                 // holds 20 fields in exactly this order.
                 customGridFields.Add(docNumDms);
                 customGridFields.Add(docNumEgs);
-                customGridFields.Add(boNumEgs);
+                customGridFields.Add(boNumBoerse);
                 customGridFields.Add(mandantNum);
                 customGridFields.Add(mandantName);
                 customGridFields.Add(archive);
                 customGridFields.Add(docStateDms);
                 customGridFields.Add(docStateEgs);
-                customGridFields.Add(boStateEgs);
+                customGridFields.Add(boStateBoerse);
                 customGridFields.Add(subjectNdmsDoku);
                 customGridFields.Add(subjectNdmsDokuEgs);
                 customGridFields.Add(subjectNdmsBeleg);
