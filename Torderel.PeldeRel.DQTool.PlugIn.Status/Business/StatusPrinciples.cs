@@ -52,7 +52,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status.Business
         /// <summary>
         /// Gets or sets the proposedData
         /// </summary>
-        private Action<DQToolDocumentResult, IDictionary<string, string>> PropesedDataProvider { get; set; }
+        private Action<DQToolDocumentResult, IDictionary<string, string>> ProposedDataProvider { get; set; }
 
         /// <summary>
         /// Constructor
@@ -64,7 +64,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status.Business
             WorkItem = workItem;
             // The delegate is not called here; it is attached to every validation built later.
             // StatusProposedDataProvider.ProvideProposedData has the matching signature.
-            PropesedDataProvider = proposedDataProvider;
+            ProposedDataProvider = proposedDataProvider;
         }
 
         /// <summary>
@@ -81,16 +81,16 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status.Business
                     "Torderel.PeldeRel.DQTool.PlugIn",
                     this))
             {
-                foreach (var dataObject in issueDocuments)
+                foreach (var queryResult in issueDocuments)
                 {
                     // Identity fields are copied one to one from the query row.
                     var result = new DQToolDocumentResult();
-                    result.DocumentNumber = dataObject.DocumentNumber;
-                    result.XXSysId = dataObject.XXSysId;
-                    result.XHDoc = dataObject.XHDoc;
-                    result.UniqueDocId = dataObject.UniqueDocId;
-                    result.DDCName = dataObject.DDCName;
-                    result.PlugInId = dataObject.PlugInId;
+                    result.DocumentNumber = queryResult.DocumentNumber;
+                    result.XXSysId = queryResult.XXSysId;
+                    result.XHDoc = queryResult.XHDoc;
+                    result.UniqueDocId = queryResult.UniqueDocId;
+                    result.DDCName = queryResult.DDCName;
+                    result.PlugInId = queryResult.PlugInId;
 
                     // Each document gets its own validation of type Manual. The incorrectData item
                     // below is used both as the IncorrectData entry and as the source of the error
@@ -101,7 +101,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status.Business
                     // the remaining arguments are the same for every document.
                     var incorrectData = DQToolPropertyItem.CreatePropertyItem(
                     "Status",
-                    dataObject.State,
+                    queryResult.State,
                     true,
                     DQToolPreallocationMode.No,
                     true,
@@ -113,7 +113,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status.Business
                     // The key decides which list ProvideDmsData fills the drop-down with. Only
                     // DDCName I_BELEG maps to BELEG_STATUS; every other name, null included, falls
                     // to DOKU_STATUS.
-                    switch (dataObject.DDCName)
+                    switch (queryResult.DDCName)
                     {
                         case "I_BELEG":
                             validation.IncorrectData.Add("BELEG_STATUS", incorrectData);
@@ -140,7 +140,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status.Business
                             break;
                     }
 
-                    validation.ProposedDataProvider = PropesedDataProvider;
+                    validation.ProposedDataProvider = ProposedDataProvider;
 
                     // The holder key combines XXSysId and DDCName, so a document that is already
                     // present keeps its first result. If a document appears in both the

@@ -176,8 +176,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status.Data
                                 {
                                     // The table name goes into each result, so rows from different
                                     // tables can be told apart by DDCName.
-                                    var result = MapToStatusQueryResult(reader, table);
-                                    results.Add(result);
+                                    results.Add(MapToStatusQueryResult(reader, table));
                                 }
                             }
                         }
@@ -263,8 +262,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status.Data
                             {
                                 while (reader.Read())
                                 {
-                                    var result = MapToStatusQueryResult(reader, table);
-                                    results.Add(result);
+                                    results.Add(MapToStatusQueryResult(reader, table));
                                 }
                             }
                         }
@@ -516,7 +514,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status.Data
                     return CachedExistingStatesByTable[tableName];
                 }
 
-                IList<string> ret = new List<string>();
+                IList<string> states = new List<string>();
                 // Per-table query text; the reader below expects its STATE alias.
                 var statement = GetExistingStatesStatementByTable(tableName);
 
@@ -530,13 +528,13 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status.Data
                         {
                             while (reader.Read())
                             {
-                                ret.Add(reader["STATE"].ToString());
+                                states.Add(reader["STATE"].ToString());
                             }
                         }
 
                         // Added only after the reader finished without error, so a failed read
                         // leaves no entry and the next call queries again.
-                        CachedExistingStatesByTable.Add(tableName, ret);
+                        CachedExistingStatesByTable.Add(tableName, states);
                     }
                 }
                 catch (System.Exception ex)
@@ -545,9 +543,9 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status.Data
                     throw new DQPlugInException(Resource.Exc00001, ex);
                 }
 
-                scope.SetScopeReturnValue(ret);
+                scope.SetScopeReturnValue(states);
 
-                return ret;
+                return states;
             }
         }
 
@@ -569,7 +567,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status.Data
                     return CachedInactiveStatesByTable[tableName];
                 }
 
-                IList<string> ret = new List<string>();
+                IList<string> states = new List<string>();
                 // Selects only statuses whose NICHTEDITIERBAR flag is 1.
                 var statement = GetInactiveStateStatementByTable(tableName);
 
@@ -583,13 +581,13 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status.Data
                         {
                             while (reader.Read())
                             {
-                                ret.Add(reader["STATE"].ToString());
+                                states.Add(reader["STATE"].ToString());
                             }
                         }
 
                         // Cached only on success; a failed read leaves no entry, so the next call
                         // retries.
-                        CachedInactiveStatesByTable.Add(tableName, ret);
+                        CachedInactiveStatesByTable.Add(tableName, states);
                     }
                 }
                 catch (System.Exception ex)
@@ -598,8 +596,8 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status.Data
                     throw new DQPlugInException(Resource.Exc00001, ex);
                 }
 
-                scope.SetScopeReturnValue(ret);
-                return ret;
+                scope.SetScopeReturnValue(states);
+                return states;
             }
         }
 
@@ -667,9 +665,9 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status.Data
                 }
 
                 // Recorded in the scope, so the logged text shows parameter names only.
-                var ret = statement.ToString();
-                scope.SetScopeReturnValue(ret);
-                return ret;
+                var statementText = statement.ToString();
+                scope.SetScopeReturnValue(statementText);
+                return statementText;
             }
         }
 
@@ -737,9 +735,9 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.Status.Data
                 }
                 
                 // Holds parameter names only, not status values.
-                var ret = statement.ToString();
-                scope.SetScopeReturnValue(ret);
-                return ret;
+                var statementText = statement.ToString();
+                scope.SetScopeReturnValue(statementText);
+                return statementText;
             }
         }
 
