@@ -200,7 +200,7 @@ namespace DMSStammdatenNorvoVio.Presentation
                 {
                     if (SyncContextClient != null)
                     {
-                        SyncContextClient.Send(delegate (object av)
+                        SyncContextClient.Send(delegate (object state)
                         {
                             if (Canceled != null)
                             {
@@ -229,14 +229,14 @@ namespace DMSStammdatenNorvoVio.Presentation
         {
             if (SyncContextClient != null)
             {
-                SyncContextClient.Send(delegate (object obj)
+                SyncContextClient.Send(delegate (object state)
                 {
                     try
                     {
-                        CancelEventArgs e2 = obj as CancelEventArgs;
+                        CancelEventArgs cancelEventArgs = state as CancelEventArgs;
                         if (Canceling != null)
                         {
-                            Canceling(this, e2);
+                            Canceling(this, cancelEventArgs);
                         }
                     }
                     catch (Exception)

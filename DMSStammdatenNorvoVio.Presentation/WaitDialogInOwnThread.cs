@@ -168,7 +168,7 @@ namespace DMSStammdatenNorvoVio.Presentation
                             {
                                 try
                                 {
-                                    SyncContextWaitForm.Send(delegate (object e)
+                                    SyncContextWaitForm.Send(delegate (object state)
                                     {
                                         if (activateWaitForm)
                                         {
@@ -186,7 +186,7 @@ namespace DMSStammdatenNorvoVio.Presentation
                         }
                         else if (SyncContextClient != null && parentForm != null)
                         {
-                            SyncContextClient.Send(delegate (object e)
+                            SyncContextClient.Send(delegate (object state)
                             {
                                 if (!parentForm.IsDisposed)
                                 {
@@ -224,7 +224,7 @@ namespace DMSStammdatenNorvoVio.Presentation
         /// </summary>
         public override void Close()
         {
-            Tracer.Verbose(Namespace.TraceCategory, "WaitDialogInOwnThread.Close", new object[0]);
+            Tracer.Verbose(Namespace.TraceCategory, "WaitDialogInOwnThread.Close");
             base.Close();
             if (parentForm != null)
             {
@@ -265,12 +265,12 @@ namespace DMSStammdatenNorvoVio.Presentation
                 }
                 if (Environment.UserInteractive)
                 {
-                    Tracer.Verbose(Namespace.TraceCategory, "WaitForm.ShowDialog", new object[0]);
+                    Tracer.Verbose(Namespace.TraceCategory, "WaitForm.ShowDialog");
                     WaitForm.ShowDialog();
                 }
                 else
                 {
-                    Tracer.Verbose(Namespace.TraceCategory, "Ohne WaitForm.ShowDialog", new object[0]);
+                    Tracer.Verbose(Namespace.TraceCategory, "Ohne WaitForm.ShowDialog");
                 }
             }
             catch (Exception exception)
@@ -291,7 +291,7 @@ namespace DMSStammdatenNorvoVio.Presentation
                 {
                     try
                     {
-                        SyncContextWaitForm.Send(delegate (object ax)
+                        SyncContextWaitForm.Send(delegate (object state)
                         {
                             if (activateWaitForm)
                             {
@@ -305,9 +305,9 @@ namespace DMSStammdatenNorvoVio.Presentation
                     }
                 }
             }
-            catch (Exception exception2)
+            catch (Exception exception)
             {
-                Tracer.ErrorException(Namespace.TraceCategory, exception2);
+                Tracer.ErrorException(Namespace.TraceCategory, exception);
             }
         }
 

@@ -154,7 +154,7 @@ namespace DMSStammdatenNorvoVio.Presentation
             {
                 if (SyncContextClient != null)
                 {
-                    SyncContextClient.Send(delegate (object av)
+                    SyncContextClient.Send(delegate (object state)
                     {
                         // OwnerForm outlives the end of the parent work item, which clears parentForm.
                         if (OwnerForm != null && !OwnerForm.IsDisposed)

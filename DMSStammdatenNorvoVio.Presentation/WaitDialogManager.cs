@@ -20,7 +20,6 @@ namespace DMSStammdatenNorvoVio.Presentation
     using System;
     using System.ComponentModel;
     using System.Drawing;
-    using DMSStammdatenNorvoVio.Interface;
 
     /// <summary>
     /// Implementation of the WaitDialogManager.

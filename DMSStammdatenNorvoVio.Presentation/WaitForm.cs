@@ -66,8 +66,8 @@ namespace DMSStammdatenNorvoVio.Presentation
             // its place in the layout.
             if (this.parentWorkItem != null)
             {
-                IResourceDataManager resourceDataManager = (IResourceDataManager)parentWorkItem.Services.Get<IResourceDataManager>();
-                pictureBoxWaitSymbol.Image = (System.Drawing.Image)resourceDataManager.Get<System.Drawing.Bitmap>("Feedback.ModalDialogWorking_Image");
+                IResourceDataManager resourceDataManager = parentWorkItem.Services.Get<IResourceDataManager>();
+                pictureBoxWaitSymbol.Image = resourceDataManager.Get<System.Drawing.Bitmap>("Feedback.ModalDialogWorking_Image");
                 // Closes the form when the work item ends; Dispose detaches it again.
                 this.parentWorkItem.Terminated += OnParentWorkItemTerminated;
             }

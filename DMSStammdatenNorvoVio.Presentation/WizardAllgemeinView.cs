@@ -42,14 +42,13 @@ namespace DMSStammdatenNorvoVio.Presentation
         /// <summary>
         /// Initializes a new instance of the <see cref="WizardAllgemeinView"/> class.
         /// </summary>
-        public WizardAllgemeinView([ServiceDependency]IContentManager uiWorkItem, [ServiceDependency]UIWorkItem workItem)
+        public WizardAllgemeinView([ServiceDependency]IContentManager contentManager, [ServiceDependency]UIWorkItem workItem)
         {
             // The designer must build the controls first, because Load and the click handlers use
             // these controls.
             InitializeComponent();
-            // The content manager arrives through the parameter named uiWorkItem; it performs
-            // every change to the list.
-            _contentManager = uiWorkItem;
+            // The content manager performs every change to the list.
+            _contentManager = contentManager;
             // The work item is kept only so the MessageManager property can fetch the message
             // service on first use.
             _uiWorkItem = workItem;

@@ -35,11 +35,6 @@ namespace DMSStammdatenNorvoVio.Presentation
 
 
         #region Class Methods
-        #endregion
-
-
-
-        #region Class Methods
 
         #endregion
 
@@ -82,16 +77,14 @@ namespace DMSStammdatenNorvoVio.Presentation
 
             if (this.DataTransferOptions.MandantEnabled)
             {
-                string item = "Alle Unternehmen übernehmen";
-                ausgabe.Add(item);
+                ausgabe.Add("Alle Unternehmen übernehmen");
             }
 
             // Vorjahr flags are read independently of the matching Enabled flags, so the plain
             // line and the "inkl. Vorjahr" line can both appear.
             if (this.DataTransferOptions.MandantVorjahr)
             {
-                string item = "Alle Unternehmen übernehmen (inkl. Vorjahr)";
-                ausgabe.Add(item);
+                ausgabe.Add("Alle Unternehmen übernehmen (inkl. Vorjahr)");
             }
 
             // Builds a single line from three flags. Example: Delta true, Kompakt false and
@@ -130,32 +123,27 @@ namespace DMSStammdatenNorvoVio.Presentation
 
             if (this.DataTransferOptions.KostenstellenEnabled)
             {
-                string item = "Alle Kostenstellen übernehmen";
-                ausgabe.Add(item);
+                ausgabe.Add("Alle Kostenstellen übernehmen");
             }
 
             if (this.DataTransferOptions.KostenstellenVorjahr)
             {
-                string item = "Alle Kostenstellen übernehmen (inkl. Vorjahr)";
-                ausgabe.Add(item);
+                ausgabe.Add("Alle Kostenstellen übernehmen (inkl. Vorjahr)");
             }
 
             if (this.DataTransferOptions.SachkontenEnabled)
             {
-                string item = "Alle Sachkonten übernehmen";
-                ausgabe.Add(item);
+                ausgabe.Add("Alle Sachkonten übernehmen");
             }
 
             if (this.DataTransferOptions.SachkontenVorjahr)
             {
-                string item = "Alle Sachkonten übernehmen (inkl. Vorjahr)";
-                ausgabe.Add(item);
+                ausgabe.Add("Alle Sachkonten übernehmen (inkl. Vorjahr)");
             }
 
             if (this.DataTransferOptions.ArtikelEnabled)
             {
-                string item = "Alle Artikel übernehmen";
-                ausgabe.Add(item);
+                ausgabe.Add("Alle Artikel übernehmen");
             }
 
             // Labels start at (20, 45) and step 30 pixels down in list order, so the third line
@@ -166,25 +154,24 @@ namespace DMSStammdatenNorvoVio.Presentation
             this.SuspendLayout();
             foreach (string text in ausgabe)
             {
-                this.CreateTextBox(text, x, y);
+                this.CreateLabel(text, x, y);
                 y = y + 30;
             }
             this.ResumeLayout(false);
         }
 
         /// <summary>
-        /// Creates an auto-sized Label, not a text box, at the given position and adds it to this
-        /// view.
+        /// Creates an auto-sized Label at the given position and adds it to this view.
         /// </summary>
-        private void CreateTextBox(string text, int x, int y)
+        private void CreateLabel(string text, int x, int y)
         {
-            Label textBox = new Label();
-            textBox.AutoSize = true;
-            textBox.Location = new System.Drawing.Point(x, y);
-            textBox.Name = "label1";
-            textBox.Text = text;
+            Label label = new Label();
+            label.AutoSize = true;
+            label.Location = new System.Drawing.Point(x, y);
+            label.Name = "label1";
+            label.Text = text;
 
-            this.Controls.Add(textBox);
+            this.Controls.Add(label);
         }
     }
 }

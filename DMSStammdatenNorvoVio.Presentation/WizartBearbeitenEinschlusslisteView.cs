@@ -41,7 +41,7 @@ namespace DMSStammdatenNorvoVio.Presentation
             {
                 if (messageManager == null)
                 {
-                    messageManager = ((Torderel.Framework.WorkItemModel.WorkItem)_uiWorkItem).Services.Get<IMessageManager>(true);
+                    messageManager = _uiWorkItem.Services.Get<IMessageManager>(true);
                 }
 
                 return messageManager;
