@@ -203,14 +203,14 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP.Data
 				// the folder list.
 				var found = true;
 
-				var ordnerIdList = Register.Where(reg => reg.Identifier == id).Select(reg => reg.Folder).ToList();
+				var ordnerList = Register.Where(reg => reg.Identifier == id).Select(reg => reg.Folder).ToList();
 				// No register with the id means no folder can be confirmed.
-				if (ordnerIdList.Count == 0)
+				if (ordnerList.Count == 0)
 				{
 					found = false;
 				}
 
-				foreach (var folder in ordnerIdList)
+				foreach (var folder in ordnerList)
 				{
 					// Compares by identifier against the folder list, not by reference. Example:
 					// registers with id 3 point to folders 7 and 9, but only folder 7 was read;
@@ -238,13 +238,13 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP.Data
 
 				// Collects the area of every folder with this id. There is usually one, but each
 				// duplicate is checked separately.
-				var bereichIdList = Ordner.Where(ord => ord.Identifier == id).Select(ord => ord.Area).ToList();
-				if (bereichIdList.Count == 0)
+				var bereichList = Ordner.Where(ord => ord.Identifier == id).Select(ord => ord.Area).ToList();
+				if (bereichList.Count == 0)
 				{
 					found = false;
 				}
 
-				foreach (var area in bereichIdList)
+				foreach (var area in bereichList)
 				{
 					// Any folder pointing to an area id that is absent from the area list makes
 					// the result false.
@@ -711,8 +711,8 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP.Data
 				// This query is deferred, so the Contains call below re-runs the folder filter for
 				// each register. Example: bereichId "2" with folders 10 and 11 in area 2 keeps the
 				// registers whose folder is 10 or 11.
-				var ordnerId = Ordner.Where(o => bereichId == o.Area.Identifier.ToString()).Select(o => o.Identifier);
-				var returnValue = Register.Where(r => ordnerId.Contains(r.Folder.Identifier))
+				var ordnerIds = Ordner.Where(o => bereichId == o.Area.Identifier.ToString()).Select(o => o.Identifier);
+				var returnValue = Register.Where(r => ordnerIds.Contains(r.Folder.Identifier))
 					.OrderBy(r => r.Name).ToDictionary(r => r.Identifier, r => r.Name);
 
 				return returnValue;
@@ -736,12 +736,12 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP.Data
 				IList<int> ordnerIds = Ordner.Where(o => bereichIds.Contains(o.Area.Identifier)).Select(o => o.Identifier).ToList();
 				// This list holds the parent folder ids of registers with the given name, not
 				// register ids.
-				IList<int> registerIds = Register.Where(r => registerBez == r.Name).Select(r => r.Folder.Identifier).ToList();
+				IList<int> registerFolderIds = Register.Where(r => registerBez == r.Name).Select(r => r.Folder.Identifier).ToList();
 				// Intersect yields distinct values, so two like-named registers in the same folder
 				// count once. Example: area "Finanzen" has id 1, folders 10 and 11 lie in it, and
 				// "Belege" registers sit in folders 11 and 20. The intersection is {11}, so 11 is
 				// returned. If folders 10 and 11 both held one, the result would be 0.
-				IList<int> folderIds = ordnerIds.Intersect(registerIds).ToList();
+				IList<int> folderIds = ordnerIds.Intersect(registerFolderIds).ToList();
 
 				if (folderIds.Count == 1)
 				{
@@ -765,10 +765,10 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP.Data
 				var returnValue = false;
 
 				IList<int> ordnerIds = Ordner.Where(o => o.Name.Equals(ordnerBez)).Select(o => o.Identifier).ToList();
-				IList<int> registerIds = Register.Where(r => r.Name.Equals(registerBez)).Select(r => r.Folder.Identifier).ToList();
+				IList<int> registerFolderIds = Register.Where(r => r.Name.Equals(registerBez)).Select(r => r.Folder.Identifier).ToList();
 				// The chosen folder must carry the given name and also contain a register with the
 				// given name. Only one such folder may exist for the check to go on.
-				IList<int> folderIds = ordnerIds.Intersect(registerIds).ToList();
+				IList<int> folderIds = ordnerIds.Intersect(registerFolderIds).ToList();
 
 				if (folderIds.Count == 1)
 				{
@@ -794,8 +794,8 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP.Data
 				var returnValue = 0;
 
 				IList<int> ordnerIds = Ordner.Where(o => o.Name.Equals(ordnerBez)).Select(o => o.Identifier).ToList();
-				IList<int> registerIds = Register.Where(r => r.Name.Equals(registerBez)).Select(r => r.Folder.Identifier).ToList();
-				IList<int> folderIds = ordnerIds.Intersect(registerIds).ToList();
+				IList<int> registerFolderIds = Register.Where(r => r.Name.Equals(registerBez)).Select(r => r.Folder.Identifier).ToList();
+				IList<int> folderIds = ordnerIds.Intersect(registerFolderIds).ToList();
 
 				if (folderIds.Count == 1)
 				{
@@ -821,11 +821,11 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP.Data
 				// The area id comes from the folder's Area reference, so the area need not be
 				// present in the area list. Exactly one folder with the id is required; otherwise
 				// the result is 0.
-				IList<int> bereichId = Ordner.Where(o => o.Identifier == ordnerId).Select(o => o.Area.Identifier).ToList();
+				IList<int> bereichIds = Ordner.Where(o => o.Identifier == ordnerId).Select(o => o.Area.Identifier).ToList();
 
-				if (bereichId.Count == 1)
+				if (bereichIds.Count == 1)
 				{
-					returnValue = bereichId[0];
+					returnValue = bereichIds[0];
 				}
 
 				return returnValue;
@@ -961,10 +961,10 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP.Data
 				// Returns null when no folder has the id. It returns an empty string when the
 				// folder exists but its area is missing from the area list, so callers can tell
 				// the two cases apart.
-				var returnValue = Ordner.FirstOrDefault(o => o.Identifier.ToString() == ordnerId);
-				if (returnValue != null)
+				var ordner = Ordner.FirstOrDefault(o => o.Identifier.ToString() == ordnerId);
+				if (ordner != null)
 				{
-					returnValueAsString = GetBereichBezById(returnValue.Area.Identifier.ToString());
+					returnValueAsString = GetBereichBezById(ordner.Area.Identifier.ToString());
 				}
 
 				return returnValueAsString;
@@ -984,10 +984,10 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP.Data
 				// Same distinction between null and the empty string, applied to a register and
 				// its folder. The first register with the id is used, even if that id appears
 				// twice.
-				var returnValue = Register.FirstOrDefault(r => r.Identifier.ToString() == registerId);
-				if (returnValue != null)
+				var register = Register.FirstOrDefault(r => r.Identifier.ToString() == registerId);
+				if (register != null)
 				{
-					returnValueAsString = GetOrdnerBezById(returnValue.Folder.Identifier.ToString());
+					returnValueAsString = GetOrdnerBezById(register.Folder.Identifier.ToString());
 				}
 
 				return returnValueAsString;
@@ -1004,13 +1004,13 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP.Data
 			using (DmsRecorder.RecordScope(Reasons.Action, ARPSharedLayerAccessModule.GetOrdnerIdByRegisterId, string.Format("{0}", registerId)))
 			{
 				var returnValue = 0;
-				// Holds the first register with the id, not a string. The folder id comes from its
+				// Holds the first register with the id. The folder id comes from its
 				// Folder reference without checking the folder list, and 0 is returned when no
 				// register matches.
-				var returnValueAsString = Register.FirstOrDefault(r => r.Identifier.ToString() == registerId);
-				if (returnValueAsString != null)
+				var register = Register.FirstOrDefault(r => r.Identifier.ToString() == registerId);
+				if (register != null)
 				{
-					returnValue = returnValueAsString.Folder.Identifier;
+					returnValue = register.Folder.Identifier;
 				}
 
 				return returnValue;
@@ -1027,21 +1027,21 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP.Data
 			using (DmsRecorder.RecordScope(Reasons.Action, ARPSharedLayerAccessModule.GetRegisterDescriptionsRelatedByBereich, string.Format("{0}", bereichBez)))
 			{
 				// Get BereichId
-				var bereichId = Bereiche.Where(b => bereichBez == b.Description).Select(b => b.Identifier).ToList();
+				var bereichIds = Bereiche.Where(b => bereichBez == b.Description).Select(b => b.Identifier).ToList();
 
 				// Only the first area id is used below, so when several areas share the
 				// description, the folders of the others are left out. An unknown description
 				// returns an empty list.
-				if (bereichId.Count == 0)
+				if (bereichIds.Count == 0)
 				{
 					return new List<string>();
 				}
 
 				// Get all Ordner with matching BereichId
-				var ordnerId = Ordner.Where(o => bereichId[0] == o.Area.Identifier).Select(o => o.Identifier);
+				var ordnerIds = Ordner.Where(o => bereichIds[0] == o.Area.Identifier).Select(o => o.Identifier);
 
 				// Get all Register in Ordner with matching BereichId
-				IList<string> returnValue = Register.Where(r => ordnerId.Contains(r.Folder.Identifier)).Select(r => r.Name).ToList();
+				IList<string> returnValue = Register.Where(r => ordnerIds.Contains(r.Folder.Identifier)).Select(r => r.Name).ToList();
 
 				// Names are returned in read order, unsorted, and may repeat, since registers in
 				// different folders can share a name.
@@ -1059,17 +1059,17 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP.Data
 			using (DmsRecorder.RecordScope(Reasons.Action, ARPSharedLayerAccessModule.GetOrdnerDescriptionsRelatedByBereich, string.Format("{0}", bereichBez)))
 			{
 				// Get BereichId
-				var bereichId = Bereiche.Where(b => bereichBez == b.Description).Select(b => b.Identifier).ToList();
+				var bereichIds = Bereiche.Where(b => bereichBez == b.Description).Select(b => b.Identifier).ToList();
 
 				// Same first-area rule as GetRegisterDescriptionsRelatedByBereich; an unknown
 				// description returns an empty list.
-				if (bereichId.Count == 0)
+				if (bereichIds.Count == 0)
 				{
 					return new List<string>();
 				}
 
 				// Get all Ordner with matching BereichId
-				IList<string> returnValue = Ordner.Where(o => o.Area.Identifier == bereichId[0]).Select(o => o.Name).ToList();
+				IList<string> returnValue = Ordner.Where(o => o.Area.Identifier == bereichIds[0]).Select(o => o.Name).ToList();
 
 				return returnValue;
 			}
@@ -1086,26 +1086,26 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP.Data
 			using (DmsRecorder.RecordScope(Reasons.Action, ARPSharedLayerAccessModule.GetRegisterDescriptionsRelatedByBereichAndOrdner, string.Format("{0}-{1}", bereichBez, ordnerBez)))
 			{
 				// Get BereichId
-				IList<int> bereichId = Bereiche.Where(b => bereichBez == b.Description).Select(b => b.Identifier).ToList();
+				IList<int> bereichIds = Bereiche.Where(b => bereichBez == b.Description).Select(b => b.Identifier).ToList();
 
 				// An unknown area description returns an empty list before any folder is examined.
-				if (bereichId.Count == 0)
+				if (bereichIds.Count == 0)
 				{
 					return new List<string>();
 				}
 
 				// Get all Ordner with matching name and BereichId
-				IList<int> ordnerId = Ordner.Where(o => ordnerBez == o.Name && bereichId[0] == o.Area.Identifier).Select(o => o.Identifier).ToList();
+				IList<int> ordnerIds = Ordner.Where(o => ordnerBez == o.Name && bereichIds[0] == o.Area.Identifier).Select(o => o.Identifier).ToList();
 
 				// The folder must have the given name and lie in the first matching area. If
 				// several such folders exist, only the registers of the first one are listed.
-				if (ordnerId.Count == 0)
+				if (ordnerIds.Count == 0)
 				{
 					return new List<string>();
 				}
 
 				// Get all Register in the first matching Ordner
-				IList<string> returnValue = Register.Where(r => r.Folder.Identifier == ordnerId[0]).Select(r => r.Name).ToList();
+				IList<string> returnValue = Register.Where(r => r.Folder.Identifier == ordnerIds[0]).Select(r => r.Name).ToList();
 
 				return returnValue;
 			}
