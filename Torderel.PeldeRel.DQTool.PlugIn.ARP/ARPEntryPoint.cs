@@ -152,9 +152,9 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP
         }
 
         //-------------------------------------------------------------
-        public string GetPreallocationData(string properties, string changedProperty, IDictionary<string, string> filledControls)
+        public string GetPreallocationData(string property, string changedProperty, IDictionary<string, string> filledControls)
         {
-            return Strategy.GetPreallocationData(properties, changedProperty, filledControls);
+            return Strategy.GetPreallocationData(property, changedProperty, filledControls);
         }
 
         public bool IsPreallocationValid(string propertyName, string value)

@@ -368,20 +368,20 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP
         {
             using (IRecorderScope recorderScope = DmsRecorder.RecordScope(Reasons.METHOD, ValidationStrategyModule.GetExistingTables, String.Empty, RecorderNamespace, this))
             {
-                IList<string> documentsToCheck = new List<string>();
+                IList<string> existingTables = new List<string>();
                 // Repeats the existence checks from InitPlugInStatus at run time; with neither
                 // table present the query gets an empty list.
                 if(SystemManager.ExistsTable("I_ARCHIV"))
                 {
-                    documentsToCheck.Add("I_ARCHIV");
+                    existingTables.Add("I_ARCHIV");
                 }
                 if (SystemManager.ExistsTable("I_KAMMER"))
                 {
-                    documentsToCheck.Add("I_KAMMER");
+                    existingTables.Add("I_KAMMER");
                 }
 
-                recorderScope.SetScopeReturnValue(documentsToCheck);
-                return documentsToCheck;
+                recorderScope.SetScopeReturnValue(existingTables);
+                return existingTables;
             }
         }
 
@@ -468,10 +468,10 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP
 
         #endregion InternalImplementation
 
-        public string GetPreallocationData(string properties, string changedProperty, IDictionary<string, string> filledControls)
+        public string GetPreallocationData(string property, string changedProperty, IDictionary<string, string> filledControls)
         {
             // Served by the same DataProvider that backs the DMS data and browsing delegates.
-            return DataProvider.GetPreallocationData(properties, changedProperty, filledControls);
+            return DataProvider.GetPreallocationData(property, changedProperty, filledControls);
         }
     }
 }

@@ -326,13 +326,13 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP.Business
                 #endregion
 
                 // creates the delegate
-                documentResult.Validation.ProposedDataProvider = new Action<DQToolDocumentResult, IDictionary<string, string>>(ProposedDataProvider.ProvideProposedData);
+                documentResult.Validation.ProposedDataProvider = ProposedDataProvider.ProvideProposedData;
             }
         }
         /// <summary>
         /// This ARP Discovery create the incorrect data with the preallocate bereich mode to 'Folder'.
         /// </summary>
-        private IDictionary<string, DQToolPropertyItem> CreateIncorrectData(ARPQueryResult issueDocument, DQToolPreallocationMode isPreallocateBereich)
+        private IDictionary<string, DQToolPropertyItem> CreateIncorrectData(ARPQueryResult issueDocument, DQToolPreallocationMode bereichPreallocationMode)
         {
             // The new branch of HandleIssueDocument copies these items into a fresh validation
             // item and creates the result with the document ids, DokuNr and the first issue key,
@@ -348,7 +348,7 @@ namespace Torderel.PeldeRel.DQTool.PlugIn.ARP.Business
                 DQToolPropertyItem bereichIdPropertyItem = DQToolPropertyItem.CreatePropertyItem("ARP_BEREICH_ID", issueDocument.BereichId.ToString(), false, DQToolPreallocationMode.Nothing, false, 0, false, true, false);
                 // Only this item takes the caller's mode; its sequence number 1 is followed by 2
                 // for the folder and 3 for the register.
-                DQToolPropertyItem bereichBezPropertyItem = DQToolPropertyItem.CreatePropertyItem("Bereich:", issueDocument.BereichBez, true, isPreallocateBereich, true, 1, true, true, false);
+                DQToolPropertyItem bereichBezPropertyItem = DQToolPropertyItem.CreatePropertyItem("Bereich:", issueDocument.BereichBez, true, bereichPreallocationMode, true, 1, true, true, false);
                 
                 DQToolPropertyItem ordnerIdPropertyItem = DQToolPropertyItem.CreatePropertyItem("ARP_ORDNER_ID", issueDocument.OrdnerId.ToString(), false, DQToolPreallocationMode.Nothing, false, 0, false, true, false);
                 // Same argument pattern as the area description item, except that preallocation is
