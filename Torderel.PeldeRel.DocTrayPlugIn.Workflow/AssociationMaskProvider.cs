@@ -389,11 +389,10 @@ namespace Torderel.PeldeRel.DocTrayPlugIn.Workflow
         // deletion date, required person, then DMS login. Each failing check shows its own message
         // or prompt and returns null before any file is sent, and none of them triggers the
         // generic failure message further down.
-        ITrayDocument selectedTrayDocument = selectedDocument;
         // Prüfung Einträge vorhanden
         try 
         {
-          if (selectedTrayDocument == null)
+          if (selectedDocument == null)
           {
             // The wait cursor is turned off so the message box is usable; it is not turned on
             // again because the method ends here.
@@ -447,14 +446,14 @@ namespace Torderel.PeldeRel.DocTrayPlugIn.Workflow
           // The tray document's own GUID is reused when present, otherwise a new one is created.
           // The same value goes into the index data and is later used by ShowDokuNr to look the
           // document up, so both must see one value.
-          Guid documentGuid = selectedTrayDocument.Guid ?? Guid.NewGuid();
+          Guid documentGuid = selectedDocument.Guid ?? Guid.NewGuid();
           // Fixed database name, used both for the upload and for the document number lookup.
           string dataBase = "I_KAMMER";
           string description = GetDocumentName();
           // An exception while building the index data lands in the catch below, so the failure
           // message is shown and null is returned.
           Dictionary<string, string> associationArchiveData = BuildAssociationArchiveData(documentGuid);
-          List<string> fileList = BuildFileList(selectedTrayDocument);
+          List<string> fileList = BuildFileList(selectedDocument);
           bool result;
           string waitText = ResourceDataManager.Get<string>("Archive_Dokument_Text", "Torderel.PeldeRel.DocTrayPlugIn.Resources.Default");
           // The wait dialog covers only the upload; the finally below closes it even when
@@ -883,9 +882,9 @@ namespace Torderel.PeldeRel.DocTrayPlugIn.Workflow
             // Validates the presentation under the name panelTopicLengthAndMessage with only this
             // extender, and appends the results to the caller's collection instead of replacing
             // it.
-            IValidationResultCollection validationReultCollection = base.ValidationManager.Validate(
+            IValidationResultCollection validationResultCollection = base.ValidationManager.Validate(
                 AssociationMaskPresentation, new ValidationParameters("panelTopicLengthAndMessage", new Collection<IExtender> { validatorExtender }, context));
-            resultCollection.AddRange(validationReultCollection);
+            resultCollection.AddRange(validationResultCollection);
           }
         }
       }
@@ -898,7 +897,7 @@ namespace Torderel.PeldeRel.DocTrayPlugIn.Workflow
     /// <returns>Dictionary with all Indexdata</returns>
     private Dictionary<string, string> BuildAssociationArchiveData(Guid guid)
     {
-      using (IMethodTrace loggingTraceInfo = Tracer.TraceMethod(Level.Medium, Namespace.TraceCategory, this, new object[] { guid }))
+      using (IMethodTrace loggingTraceInfo = Tracer.TraceMethod(Level.Medium, Namespace.TraceCategory, this, guid))
       {
         try
         {
@@ -946,10 +945,10 @@ namespace Torderel.PeldeRel.DocTrayPlugIn.Workflow
     {
       // Only a found priority with a non-empty description is added; otherwise PRIORITAET is left
       // out.
-      IPrioritaet priorita = _associationMaskPresentation.Priorities.FirstOrDefault(p => p.ID == _associationMaskPresentation.SelectedPriority);
-      if (priorita != null && !string.IsNullOrEmpty(priorita.Description))
+      IPrioritaet prioritaet = _associationMaskPresentation.Priorities.FirstOrDefault(p => p.ID == _associationMaskPresentation.SelectedPriority);
+      if (prioritaet != null && !string.IsNullOrEmpty(prioritaet.Description))
       {
-        propertyList.Add("PRIORITAET", priorita.Description);
+        propertyList.Add("PRIORITAET", prioritaet.Description);
       }
     }
 

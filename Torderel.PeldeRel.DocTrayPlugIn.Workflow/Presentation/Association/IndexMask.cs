@@ -111,9 +111,9 @@ namespace Torderel.PeldeRel.DocTrayPlugIn.Presentation.Association
 
     private void AddText(string label, string propertyName, bool multiline)
     {
-      TextBox text = new TextBox { Multiline = multiline, Height = multiline ? 60 : 20 };
-      text.DataBindings.Add("Text", _presentation, propertyName, false, DataSourceUpdateMode.OnPropertyChanged, string.Empty);
-      Add(label, text, null, null);
+      TextBox textBox = new TextBox { Multiline = multiline, Height = multiline ? 60 : 20 };
+      textBox.DataBindings.Add("Text", _presentation, propertyName, false, DataSourceUpdateMode.OnPropertyChanged, string.Empty);
+      Add(label, textBox, null, null);
     }
 
     /// <summary>
@@ -121,14 +121,14 @@ namespace Torderel.PeldeRel.DocTrayPlugIn.Presentation.Association
     /// </summary>
     private void AddDate(string label, string propertyName)
     {
-      TextBox text = new TextBox();
-      text.TextChanged += (sender, e) => Update(propertyName, ParseDate(text.Text));
-      Add(label, text, propertyName, () =>
+      TextBox textBox = new TextBox();
+      textBox.TextChanged += (sender, e) => Update(propertyName, ParseDate(textBox.Text));
+      Add(label, textBox, propertyName, () =>
       {
         DateTime? current = (DateTime?)Read(propertyName);
-        if (ParseDate(text.Text) != current)
+        if (ParseDate(textBox.Text) != current)
         {
-          text.Text = DateTimeHelper.ToDmsDateString(current);
+          textBox.Text = DateTimeHelper.ToDmsDateString(current);
         }
       });
     }
