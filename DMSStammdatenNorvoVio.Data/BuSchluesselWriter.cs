@@ -101,7 +101,7 @@ namespace DMSStammdatenNorvoVio.Data
                         Int32 sachverhaltNr = (Int32)buSchluesselRow["SachverhaltNr"];
                         string ski = buSchluesselRow["SkiBuSchl"].ToString();
 
-                        Int32 countArtikel = 0;
+                        Int32 countBuSchluessel = 0;
                         using (SqlCommand command = new SqlCommand())
                         {
                             command.Connection = ConApiConnection.SqlConnection;
@@ -111,11 +111,11 @@ namespace DMSStammdatenNorvoVio.Data
                             command.Parameters.Add(new SqlParameter("mandantNr", mandantNr));
                             command.Parameters.Add(new SqlParameter("bu", buSchluesselNr));
                             command.Parameters.Add(new SqlParameter("sachverhaltNr", sachverhaltNr));
-                            countArtikel = (Int32)command.ExecuteScalar();
+                            countBuSchluessel = (Int32)command.ExecuteScalar();
                         }
 
                         // One or more matches are updated; with none a new row is inserted.
-                        if (countArtikel >= 1)
+                        if (countBuSchluessel >= 1)
                         {
                             // The update keeps SYSINDEXSTATE as stored but overwrites
                             // SYSMODIFYUSER, unlike the article update.
@@ -195,7 +195,7 @@ namespace DMSStammdatenNorvoVio.Data
             {
                 if (waitingDialog.CancellationToken.IsCancellationRequested)
                 {
-                    // Sets the shared result to Cancel; the loop breaks on the returned true.
+                    // Sets the shared result to Canceled; the loop breaks on the returned true.
                     transferResult.ResultCode = ResultCode.Canceled;
                     return true;
                 }

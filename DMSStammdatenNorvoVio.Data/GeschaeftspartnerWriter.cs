@@ -389,16 +389,16 @@ namespace DMSStammdatenNorvoVio.Data
                                 else if (countBankverbindungen > 1)
                                 {
                                     // Example: with three connections where only the second is
-                                    // flagged, count_id is 1; with none flagged it is 0.
-                                    int count_id = IstGeschaeftspartnerBankCheck(geschaeftspartner, countBankverbindungen);
+                                    // flagged, bankIndex is 1; with none flagged it is 0.
+                                    int bankIndex = IstGeschaeftspartnerBankCheck(geschaeftspartner, countBankverbindungen);
 
-                                    kontonummer = String.IsNullOrEmpty(geschaeftspartner.Adressat.Bankverbindungen[count_id].Kontonummer) ? string.Empty : geschaeftspartner.Adressat.Bankverbindungen[count_id].Kontonummer.ToString();
-                                    IBAN = String.IsNullOrEmpty(geschaeftspartner.Adressat.Bankverbindungen[count_id].Iban) ? string.Empty : geschaeftspartner.Adressat.Bankverbindungen[count_id].Iban.ToString();
-                                    BIC = String.IsNullOrEmpty(geschaeftspartner.Adressat.Bankverbindungen[count_id].Bic) ? string.Empty : geschaeftspartner.Adressat.Bankverbindungen[count_id].Bic.ToString();
-                                    laenderKennzeichen = String.IsNullOrEmpty(geschaeftspartner.Adressat.Bankverbindungen[count_id].Laenderkennzeichen) ? string.Empty : geschaeftspartner.Adressat.Bankverbindungen[count_id].Laenderkennzeichen.ToString();
-                                    BLZ = String.IsNullOrEmpty(geschaeftspartner.Adressat.Bankverbindungen[count_id].Blz) ? string.Empty : geschaeftspartner.Adressat.Bankverbindungen[count_id].Blz.ToString();
-                                    bankBezeichnung = String.IsNullOrEmpty(geschaeftspartner.Adressat.Bankverbindungen[count_id].BankBezeichnung) ? string.Empty : geschaeftspartner.Adressat.Bankverbindungen[count_id].BankBezeichnung.ToString();
-                                    kontoInhaber = String.IsNullOrEmpty(geschaeftspartner.Adressat.Bankverbindungen[count_id].AbweichenderKontoInhaber) ? string.Empty : geschaeftspartner.Adressat.Bankverbindungen[count_id].AbweichenderKontoInhaber.ToString();
+                                    kontonummer = String.IsNullOrEmpty(geschaeftspartner.Adressat.Bankverbindungen[bankIndex].Kontonummer) ? string.Empty : geschaeftspartner.Adressat.Bankverbindungen[bankIndex].Kontonummer.ToString();
+                                    IBAN = String.IsNullOrEmpty(geschaeftspartner.Adressat.Bankverbindungen[bankIndex].Iban) ? string.Empty : geschaeftspartner.Adressat.Bankverbindungen[bankIndex].Iban.ToString();
+                                    BIC = String.IsNullOrEmpty(geschaeftspartner.Adressat.Bankverbindungen[bankIndex].Bic) ? string.Empty : geschaeftspartner.Adressat.Bankverbindungen[bankIndex].Bic.ToString();
+                                    laenderKennzeichen = String.IsNullOrEmpty(geschaeftspartner.Adressat.Bankverbindungen[bankIndex].Laenderkennzeichen) ? string.Empty : geschaeftspartner.Adressat.Bankverbindungen[bankIndex].Laenderkennzeichen.ToString();
+                                    BLZ = String.IsNullOrEmpty(geschaeftspartner.Adressat.Bankverbindungen[bankIndex].Blz) ? string.Empty : geschaeftspartner.Adressat.Bankverbindungen[bankIndex].Blz.ToString();
+                                    bankBezeichnung = String.IsNullOrEmpty(geschaeftspartner.Adressat.Bankverbindungen[bankIndex].BankBezeichnung) ? string.Empty : geschaeftspartner.Adressat.Bankverbindungen[bankIndex].BankBezeichnung.ToString();
+                                    kontoInhaber = String.IsNullOrEmpty(geschaeftspartner.Adressat.Bankverbindungen[bankIndex].AbweichenderKontoInhaber) ? string.Empty : geschaeftspartner.Adressat.Bankverbindungen[bankIndex].AbweichenderKontoInhaber.ToString();
                                 }
 
                                 ////Alle benötigten Abfrageparameter im richtigen Datentyp alloziieren
@@ -687,15 +687,15 @@ namespace DMSStammdatenNorvoVio.Data
                     // the inserts made before a failed insert.
                     using var transaction = ConApiConnection.SqlConnection.BeginTransaction();
                     //ALLE Bankverbindungen werden gelöscht
-                    using (SqlCommand selectCommand = new SqlCommand())
+                    using (SqlCommand deleteCommand = new SqlCommand())
                     {
-                        selectCommand.Connection = ConApiConnection.SqlConnection;
-                        selectCommand.Transaction = transaction;
+                        deleteCommand.Connection = ConApiConnection.SqlConnection;
+                        deleteCommand.Transaction = transaction;
                         // Runs even when the partner has no bank connection, so its stored
                         // accounts are removed in that case.
-                        selectCommand.CommandText = $@"DELETE FROM N_DEBKRED_KONTO WHERE DEBKRED_ID = @debkredId AND SYSINDEXSTATE <= 65000";
-                        selectCommand.Parameters.Add(new SqlParameter("debkredId", debkredId));
-                        selectCommand.ExecuteNonQuery();
+                        deleteCommand.CommandText = $@"DELETE FROM N_DEBKRED_KONTO WHERE DEBKRED_ID = @debkredId AND SYSINDEXSTATE <= 65000";
+                        deleteCommand.Parameters.Add(new SqlParameter("debkredId", debkredId));
+                        deleteCommand.ExecuteNonQuery();
                     }
 
                     //Alle Label für Abfrageparameter

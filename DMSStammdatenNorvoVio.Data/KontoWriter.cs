@@ -239,7 +239,7 @@ namespace DMSStammdatenNorvoVio.Data
                             break;
 
                         var functionErgaenzung = dr["FunktionsErgaenzung"].ToString();
-                        var functionerErgälnzungText = dr["FunktionsErgaenzungText"].ToString();
+                        var functionErgaenzungText = dr["FunktionsErgaenzungText"].ToString();
                         // A decimal comma becomes a point, e.g. 19,5 becomes 19.5; the value is
                         // still sent as a string parameter.
                         var buProzent = dr["BuProzSteuerAktuell"].ToString().Replace(',', '.');
@@ -273,7 +273,7 @@ namespace DMSStammdatenNorvoVio.Data
                             // shared timestamp.
                             using (var updateCommand = new SqlCommand("UPDATE N_HAUPTFUNKTIONERG SET FunktionsErgaenzungText=@funktionsErgaenzungText, BuProzSteuerAktuell=@buProzSteuerAktuell, BuProzSteuerSubAktuell=@buProzSteuerSubAktuell, GueltigVonAktuell=@gueltigVonAktuell, GueltigBisAktuell=@gueltigBisAktuell, SYSROWID=@sysrowid, SYSTIMESTAMP=@systimestamp WHERE FunktionsErgaenzung=@funktionsErgaenzung AND MANDANT_NR = @mandant", ConApiConnection.SqlConnection))
                             {
-                                updateCommand.Parameters.Add(new SqlParameter("funktionsErgaenzungText", functionerErgälnzungText));
+                                updateCommand.Parameters.Add(new SqlParameter("funktionsErgaenzungText", functionErgaenzungText));
                                 updateCommand.Parameters.Add(new SqlParameter("buProzSteuerAktuell", buProzent));
                                 updateCommand.Parameters.Add(new SqlParameter("buProzSteuerSubAktuell", buProzentSub));
                                 updateCommand.Parameters.Add(new SqlParameter("gueltigVonAktuell", gueltigVon));
@@ -293,7 +293,7 @@ namespace DMSStammdatenNorvoVio.Data
                             using (var insertCommand = new SqlCommand("INSERT INTO N_HAUPTFUNKTIONERG (FunktionsErgaenzung, FunktionsErgaenzungText, BuProzSteuerAktuell, BuProzSteuerSubAktuell, GueltigVonAktuell, GueltigBisAktuell, MANDANT_NR, SYSROWID, SYSTIMESTAMP, SYSINDEXSTATE) Values (@funktionsErgaenzung, @funktionsErgaenzungText, @buProzSteuerAktuell, @buProzSteuerSubAktuell, @gueltigVonAktuell, @gueltigBisAktuell, @mandant, @sysrowid, @systimestamp, @sysindexstate)", ConApiConnection.SqlConnection))
                             {
                                 insertCommand.Parameters.Add(new SqlParameter("funktionsErgaenzung", functionErgaenzung));
-                                insertCommand.Parameters.Add(new SqlParameter("funktionsErgaenzungText", functionerErgälnzungText));
+                                insertCommand.Parameters.Add(new SqlParameter("funktionsErgaenzungText", functionErgaenzungText));
                                 insertCommand.Parameters.Add(new SqlParameter("buProzSteuerAktuell", buProzent));
                                 insertCommand.Parameters.Add(new SqlParameter("buProzSteuerSubAktuell", buProzentSub));
                                 insertCommand.Parameters.Add(new SqlParameter("gueltigVonAktuell", gueltigVon));

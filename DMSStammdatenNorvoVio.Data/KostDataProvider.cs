@@ -51,10 +51,10 @@ namespace DMSStammdatenNorvoVio.Data
                 {
                     SetWaitingSubText(waitingDialog, string.Format("Kostenstellen/-träger lesen für Unternehmen {0}", mandant.MandantNr));
 
-                    string applGuid = "";
+                    string datenpfad = "";
                     // The open call's boolean result decides between filling the result and
                     // returning null; the year is passed as text.
-                    if (connection.ConnectionOpen(applGuid, mandant.BeraterNr, mandant.MandantNrRewe, mandant.Jahr.ToString()))
+                    if (connection.ConnectionOpen(datenpfad, mandant.BeraterNr, mandant.MandantNrRewe, mandant.Jahr.ToString()))
                     {
                         var xmlPath = Path.GetDirectoryName(Application.ExecutablePath) + "\\GetKostenstellen.xml";
                         var xmlString = GetXmlStringFromFile(xmlPath);

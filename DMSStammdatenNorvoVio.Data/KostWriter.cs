@@ -212,7 +212,7 @@ namespace DMSStammdatenNorvoVio.Data
         }
 
         /// <summary>
-        /// Sets Cancel and returns true only when a dialog is given and its token is cancelled; a
+        /// Sets Canceled and returns true only when a dialog is given and its token is cancelled; a
         /// null dialog counts as not cancelled.
         /// </summary>
         private bool CheckWaitingCanceled(IWaitDialog waitingDialog, TransferResult transferResult)

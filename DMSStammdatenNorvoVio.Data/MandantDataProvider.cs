@@ -155,10 +155,10 @@ namespace DMSStammdatenNorvoVio.Data
                                 // The starting values survive when the query returns no row. If
                                 // the connection does not open, the properties keep their
                                 // defaults, 0 and null.
-                                short skl = -1;
+                                short laengeSachKtoNr = -1;
                                 string besteuerungsart = "";
-                                GetAdditionalInformations(connectionServiceProvider, commandTextXml, ref skl, ref besteuerungsart);
-                                mandant.LaengeSachKtoNr = skl;
+                                GetAdditionalInformations(connectionServiceProvider, commandTextXml, ref laengeSachKtoNr, ref besteuerungsart);
+                                mandant.LaengeSachKtoNr = laengeSachKtoNr;
                                 mandant.UStBesteuerung = besteuerungsart;
                             }
                             // Close is called whether or not the open succeeded, and the company
@@ -259,7 +259,7 @@ namespace DMSStammdatenNorvoVio.Data
         /// Reads only the first row. The cast needs LaengeSachKtoNr as a boxed Int16, otherwise it
         /// throws InvalidCastException. With no rows the ref arguments keep the caller's values.
         /// </summary>
-        private void GetAdditionalInformations(ConnectionServiceProvider connectionServiceProvider, string xmlCommand, ref short skl, ref string besteuerungsart)
+        private void GetAdditionalInformations(ConnectionServiceProvider connectionServiceProvider, string xmlCommand, ref short laengeSachKtoNr, ref string besteuerungsart)
         {
             using (var dataAdapter = (IServiceDataAdapter)ServiceProviderFactory.GetObject(typeof(IServiceDataAdapter)))
             {
@@ -275,7 +275,7 @@ namespace DMSStammdatenNorvoVio.Data
 
                     if (dataTable.Rows.Count > 0)
                     {
-                        skl = (short)dataTable.Rows[0]["LaengeSachKtoNr"];
+                        laengeSachKtoNr = (short)dataTable.Rows[0]["LaengeSachKtoNr"];
                         besteuerungsart = dataTable.Rows[0]["UStBesteuerungsart"].ToString();
                     }
                 }

@@ -57,7 +57,7 @@ namespace DMSStammdatenNorvoVio.Data
         {
             using (Tracer.TraceMethod(Tracer.Categories.Info, Namespace.TraceCategory, this))
             {
-                var level = 0;
+                var countSaved = 0;
                 var mandantBez = "";
                 var mandantNr = "";
                 var mandantOrt = "";
@@ -154,10 +154,10 @@ namespace DMSStammdatenNorvoVio.Data
                                 }
                             }
 
-                            // level is incremented before the text is built, so after the third of
+                            // countSaved is incremented before the text is built, so after the third of
                             // ten companies the dialog shows 3 von 10. It counts only companies
                             // whose write returned.
-                            SetWaitingSubText(waitDialog, $"Unternehmen: {++level} von {countMandanten}");
+                            SetWaitingSubText(waitDialog, $"Unternehmen: {++countSaved} von {countMandanten}");
                         }
                     }
                 }
@@ -166,7 +166,7 @@ namespace DMSStammdatenNorvoVio.Data
                     Tracer.ErrorException(Namespace.TraceCategory, ex);
                 }
 
-                return level;
+                return countSaved;
             }
         }
 
