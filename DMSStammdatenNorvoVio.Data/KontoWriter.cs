@@ -77,7 +77,7 @@ namespace DMSStammdatenNorvoVio.Data
         {
             // The trace scope records the client number and wraps the whole save, including the
             // catch below.
-            using (Tracer.TraceMethod(Tracer.Info, Namespace.TraceCategory, this, kontoInformationen.MandantNr))
+            using (Tracer.TraceMethod(Level.Info, Namespace.TraceCategory, this, kontoInformationen.MandantNr))
             {
                 // Any exception from the three saves is traced, and the method then returns a
                 // result with ResultCode.Error. Rows written by an earlier step remain when a
@@ -134,7 +134,7 @@ namespace DMSStammdatenNorvoVio.Data
         /// <returns></returns>
         private TransferResult SaveSachkonten(DataTable sachkonten, string mandant, IWaitDialog waitDialog)
         {
-            using (Tracer.TraceMethod(Tracer.Info, Namespace.TraceCategory, this, sachkonten, mandant))
+            using (Tracer.TraceMethod(Level.Info, Namespace.TraceCategory, this, sachkonten, mandant))
             {
                 // CountTotal comes from the input row count even when no SQL connection exists; in
                 // that case nothing is written, but the total is still reported.
@@ -212,7 +212,7 @@ namespace DMSStammdatenNorvoVio.Data
         /// <returns></returns>
         private TransferResult SaveHauptfunktionerg(DataTable hauptFunktionerg, string mandant, IWaitDialog waitDialog)
         {
-            using (Tracer.TraceMethod(Tracer.Info, Namespace.TraceCategory, this, hauptFunktionerg, mandant))
+            using (Tracer.TraceMethod(Level.Info, Namespace.TraceCategory, this, hauptFunktionerg, mandant))
             {
                 // The total is taken from the input before the connection check, as in
                 // SaveSachkonten.
@@ -325,7 +325,7 @@ namespace DMSStammdatenNorvoVio.Data
         /// <param name="waitDialog"></param>
         private void SaveKontenplan(DataTable kontenplan, string mandant, IWaitDialog waitDialog)
         {
-            using (Tracer.TraceMethod(Tracer.Info, Namespace.TraceCategory, this, kontenplan, mandant))
+            using (Tracer.TraceMethod(Level.Info, Namespace.TraceCategory, this, kontenplan, mandant))
             {
                 // Progress counter only, incremented once per inserted row.
                 int count = 0;

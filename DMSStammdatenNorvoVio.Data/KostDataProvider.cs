@@ -40,7 +40,7 @@ namespace DMSStammdatenNorvoVio.Data
         public IKostInformationen GetKostInformationen(IWaitDialog waitingDialog, string kostTyp, IMandant mandant, DataTransferOptions dataTransferOptions)
         {
             // mandant must not be null, since it is dereferenced here, outside the try block.
-            using (Tracer.TraceMethod(Tracer.Info, Namespace.TraceCategory, this, mandant.MandantNr, mandant.BeraterNr, mandant.MandantBez))
+            using (Tracer.TraceMethod(Level.Info, Namespace.TraceCategory, this, mandant.MandantNr, mandant.BeraterNr, mandant.MandantBez))
             {
                 // Returned only when every step succeeded; a failed connection open or an
                 // exception returns null.

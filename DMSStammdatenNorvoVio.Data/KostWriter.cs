@@ -54,7 +54,7 @@ namespace DMSStammdatenNorvoVio.Data
         /// </summary>
         public TransferResult SaveKostDaten(IKostInformationen kostenInformationenList, IWaitDialog waitDialog)
         {
-            using (Tracer.TraceMethod(Tracer.Categories.Info, Namespace.TraceCategory, this, kostenInformationenList.MandantNr, kostenInformationenList.Berater))
+            using (Tracer.TraceMethod(Level.Info, Namespace.TraceCategory, this, kostenInformationenList.MandantNr, kostenInformationenList.Berater))
             {
                 try
                 {
@@ -76,7 +76,7 @@ namespace DMSStammdatenNorvoVio.Data
         /// </summary>
         public void SaveKostDaten(DataTable kostenstellenList, string berater, string mandant, string kostTyp, string wjbeginn, IWaitDialog waitDialog)
         {
-            using (Tracer.TraceMethod(Tracer.Categories.Info, Namespace.TraceCategory, this, berater, mandant, kostTyp, wjbeginn))
+            using (Tracer.TraceMethod(Level.Info, Namespace.TraceCategory, this, berater, mandant, kostTyp, wjbeginn))
             {
                 if (ConApiConnection.SqlConnection != null)
                 {

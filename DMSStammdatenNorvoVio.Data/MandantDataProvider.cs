@@ -42,7 +42,7 @@ namespace DMSStammdatenNorvoVio.Data
         /// </summary>
         public List<IMandant> GetMandanten(DataTransferOptions dataTransferOptions)
         {
-            using (Tracer.TraceMethod(Tracer.Categories.Info, Namespace.TraceCategory, this, dataTransferOptions))
+            using (Tracer.TraceMethod(Level.Info, Namespace.TraceCategory, this, dataTransferOptions))
             {
                 // Receive GetAdresse's out values and are overwritten for every company.
                 var strasse = "";
@@ -200,7 +200,7 @@ namespace DMSStammdatenNorvoVio.Data
         {
             // Outputs are set to empty strings first, so a failed connection or a traced exception
             // still leaves defined values.
-            using (Tracer.TraceMethod(Tracer.Categories.Info, Namespace.TraceCategory, this))
+            using (Tracer.TraceMethod(Level.Info, Namespace.TraceCategory, this))
             {
                 strasse = "";
                 ort = "";

@@ -55,7 +55,7 @@ namespace DMSStammdatenNorvoVio.Data
         /// </summary>
         public int SaveMandanten(IWaitDialog waitDialog, List<IMandant> mandanten)
         {
-            using (Tracer.TraceMethod(Tracer.Categories.Info, Namespace.TraceCategory, this))
+            using (Tracer.TraceMethod(Level.Info, Namespace.TraceCategory, this))
             {
                 var countSaved = 0;
                 var mandantBez = "";
