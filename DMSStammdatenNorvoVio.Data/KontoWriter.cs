@@ -77,7 +77,7 @@ namespace DMSStammdatenNorvoVio.Data
         {
             // The trace scope records the client number and wraps the whole save, including the
             // catch below.
-            using (Tracer.TraceMethod(Tracer.Info, Namespace.TraceCategory, this, kontoInformationen.MandantNr))
+            using (Tracer.TraceMethod(Level.Info, Namespace.TraceCategory, this, kontoInformationen.MandantNr))
             {
                 // Any exception from the three saves is traced, and the method then returns a
                 // result with ResultCode.Error. Rows written by an earlier step remain when a
@@ -134,7 +134,7 @@ namespace DMSStammdatenNorvoVio.Data
         /// <returns></returns>
         private TransferResult SaveSachkonten(DataTable sachkonten, string mandant, IWaitDialog waitDialog)
         {
-            using (Tracer.TraceMethod(Tracer.Info, Namespace.TraceCategory, this, sachkonten, mandant))
+            using (Tracer.TraceMethod(Level.Info, Namespace.TraceCategory, this, sachkonten, mandant))
             {
                 // CountTotal comes from the input row count even when no SQL connection exists; in
                 // that case nothing is written, but the total is still reported.
@@ -212,7 +212,7 @@ namespace DMSStammdatenNorvoVio.Data
         /// <returns></returns>
         private TransferResult SaveHauptfunktionerg(DataTable hauptFunktionerg, string mandant, IWaitDialog waitDialog)
         {
-            using (Tracer.TraceMethod(Tracer.Info, Namespace.TraceCategory, this, hauptFunktionerg, mandant))
+            using (Tracer.TraceMethod(Level.Info, Namespace.TraceCategory, this, hauptFunktionerg, mandant))
             {
                 // The total is taken from the input before the connection check, as in
                 // SaveSachkonten.
@@ -239,7 +239,7 @@ namespace DMSStammdatenNorvoVio.Data
                             break;
 
                         var functionErgaenzung = dr["FunktionsErgaenzung"].ToString();
-                        var functionerErgälnzungText = dr["FunktionsErgaenzungText"].ToString();
+                        var functionErgaenzungText = dr["FunktionsErgaenzungText"].ToString();
                         // A decimal comma becomes a point, e.g. 19,5 becomes 19.5; the value is
                         // still sent as a string parameter.
                         var buProzent = dr["BuProzSteuerAktuell"].ToString().Replace(',', '.');
@@ -273,7 +273,7 @@ namespace DMSStammdatenNorvoVio.Data
                             // shared timestamp.
                             using (var updateCommand = new SqlCommand("UPDATE N_HAUPTFUNKTIONERG SET FunktionsErgaenzungText=@funktionsErgaenzungText, BuProzSteuerAktuell=@buProzSteuerAktuell, BuProzSteuerSubAktuell=@buProzSteuerSubAktuell, GueltigVonAktuell=@gueltigVonAktuell, GueltigBisAktuell=@gueltigBisAktuell, SYSROWID=@sysrowid, SYSTIMESTAMP=@systimestamp WHERE FunktionsErgaenzung=@funktionsErgaenzung AND MANDANT_NR = @mandant", ConApiConnection.SqlConnection))
                             {
-                                updateCommand.Parameters.Add(new SqlParameter("funktionsErgaenzungText", functionerErgälnzungText));
+                                updateCommand.Parameters.Add(new SqlParameter("funktionsErgaenzungText", functionErgaenzungText));
                                 updateCommand.Parameters.Add(new SqlParameter("buProzSteuerAktuell", buProzent));
                                 updateCommand.Parameters.Add(new SqlParameter("buProzSteuerSubAktuell", buProzentSub));
                                 updateCommand.Parameters.Add(new SqlParameter("gueltigVonAktuell", gueltigVon));
@@ -293,7 +293,7 @@ namespace DMSStammdatenNorvoVio.Data
                             using (var insertCommand = new SqlCommand("INSERT INTO N_HAUPTFUNKTIONERG (FunktionsErgaenzung, FunktionsErgaenzungText, BuProzSteuerAktuell, BuProzSteuerSubAktuell, GueltigVonAktuell, GueltigBisAktuell, MANDANT_NR, SYSROWID, SYSTIMESTAMP, SYSINDEXSTATE) Values (@funktionsErgaenzung, @funktionsErgaenzungText, @buProzSteuerAktuell, @buProzSteuerSubAktuell, @gueltigVonAktuell, @gueltigBisAktuell, @mandant, @sysrowid, @systimestamp, @sysindexstate)", ConApiConnection.SqlConnection))
                             {
                                 insertCommand.Parameters.Add(new SqlParameter("funktionsErgaenzung", functionErgaenzung));
-                                insertCommand.Parameters.Add(new SqlParameter("funktionsErgaenzungText", functionerErgälnzungText));
+                                insertCommand.Parameters.Add(new SqlParameter("funktionsErgaenzungText", functionErgaenzungText));
                                 insertCommand.Parameters.Add(new SqlParameter("buProzSteuerAktuell", buProzent));
                                 insertCommand.Parameters.Add(new SqlParameter("buProzSteuerSubAktuell", buProzentSub));
                                 insertCommand.Parameters.Add(new SqlParameter("gueltigVonAktuell", gueltigVon));
@@ -325,7 +325,7 @@ namespace DMSStammdatenNorvoVio.Data
         /// <param name="waitDialog"></param>
         private void SaveKontenplan(DataTable kontenplan, string mandant, IWaitDialog waitDialog)
         {
-            using (Tracer.TraceMethod(Tracer.Info, Namespace.TraceCategory, this, kontenplan, mandant))
+            using (Tracer.TraceMethod(Level.Info, Namespace.TraceCategory, this, kontenplan, mandant))
             {
                 // Progress counter only, incremented once per inserted row.
                 int count = 0;
