@@ -170,7 +170,7 @@ namespace DMSStammdatenNorvoVio.Business
 			{
 				List<IMandant> mandanten = new List<IMandant>();
 				TransferResult mandantTransferResult = new TransferResult();
-				int gelesenMandanten = 0;
+				int gespeicherteMandanten = 0;
 
 			    // The list is sorted ascending by year, so a client that appears for both the
 			    // previous and the current year is met in its previous-year entry first.
@@ -181,9 +181,9 @@ namespace DMSStammdatenNorvoVio.Business
 			        // CountSuccessful is the number the writer reports, and CountTotal is the
 			        // number of entries read. For example, 5 entries read with 4 saved gives
 			        // counts 4 of 5.
-			        gelesenMandanten = MandantWriter.SaveMandanten(waitingDialog, mandanten);
+			        gespeicherteMandanten = MandantWriter.SaveMandanten(waitingDialog, mandanten);
             
-			        mandantTransferResult.CountSuccessful = gelesenMandanten;
+			        mandantTransferResult.CountSuccessful = gespeicherteMandanten;
 			        mandantTransferResult.CountTotal = mandanten.Count();
 			        mandantTransferResult.SetCounts(mandantTransferResult.CountTotal.Value, mandantTransferResult.CountSuccessful.Value);
 
@@ -503,7 +503,7 @@ namespace DMSStammdatenNorvoVio.Business
             SetWaitingSubText(waitingDialog, String.Format("Artikel lesen für Unternehmen {0}", mandant.MandantNr));
             
             // Accessing SddManager here loads the SDD plugin on the first article transfer.
-            var sddObjectCollection = SddManager.GetSddObjectCollection(0, mandant.MandantGuid.ToString());
+            var sddObjectCollection = SddManager.GetSddObjectCollection(Globals.GlobalConsts.Artikel, mandant.MandantGuid.ToString());
             return ArtikelWriter.SaveArtikelDaten(mandant.MandantNr, sddObjectCollection, waitingDialog);
 		}
 
