@@ -264,8 +264,8 @@ namespace DMSStammdatenNorvoVio.Workflow
             }
 
             // start data transfer
-            DataTransferWorkItem _dataTransferWorkItem = (DataTransferWorkItem)this.WorkItems.AddNew<DataTransferWorkItem>("DMSStammdatenNorvoVio.Workflow.DataTransferWorkItem");
-            _dataTransferWorkItem.RunDataTransfer(_dataTransferOptions);
+            DataTransferWorkItem dataTransferWorkItem = this.WorkItems.AddNew<DataTransferWorkItem>("DMSStammdatenNorvoVio.Workflow.DataTransferWorkItem");
+            dataTransferWorkItem.RunDataTransfer(_dataTransferOptions);
             WizardFinished();
         }
 
@@ -348,11 +348,10 @@ namespace DMSStammdatenNorvoVio.Workflow
         {
             // This node key is the one batch mode selects before the transfer.
             var smartPart = SmartPartManager.AddNewSmartPart(null, "DMSStammdatenNorvoVio.WizardSummaryPageView", this);
-            string text = "Zusammenfassung der für die Stammdatenübernahme ausgewählten Optionen. Wählen Sie \"Fertig stellen\", um die Einstellungen zu speichern";
             WizardWorkItem.AddNode("DMSStammdatenNorvoVio.WizardSummaryPageView",
                 "Zusammenfassung",
                 smartPart,
-                text,
+                "Zusammenfassung der für die Stammdatenübernahme ausgewählten Optionen. Wählen Sie \"Fertig stellen\", um die Einstellungen zu speichern",
                 WizardNodeState.NotCacheable);
         }
 
@@ -549,8 +548,7 @@ namespace DMSStammdatenNorvoVio.Workflow
             System.Xml.Serialization.XmlSerializer xs = new System.Xml.Serialization.XmlSerializer(typeof(DataTransferOptions));
             using (MemoryStream memStm = new MemoryStream(byteArray))
             {
-                DataTransferOptions message = (DataTransferOptions)xs.Deserialize(memStm);
-                return message;
+                return (DataTransferOptions)xs.Deserialize(memStm);
             }
         }
 
@@ -572,20 +570,20 @@ namespace DMSStammdatenNorvoVio.Workflow
                 {
                     if (lcount == 1)
                     {
-                        using (var sql2 = new SqlCommand("UPDATE N_STAMMDATEN_EINSTELLUNGEN SET EINSTELLUNGEN= @ms", ConApiConnection.SqlConnection))
+                        using (var sqlUpdate = new SqlCommand("UPDATE N_STAMMDATEN_EINSTELLUNGEN SET EINSTELLUNGEN= @ms", ConApiConnection.SqlConnection))
                         {
                             // Sent as an Xml-typed parameter, so the text reaches the xml column
                             // without being built into the SQL string.
-                            sql2.Parameters.Add("@ms", SqlDbType.Xml).Value = ms;
-                            sql2.ExecuteNonQuery();
+                            sqlUpdate.Parameters.Add("@ms", SqlDbType.Xml).Value = ms;
+                            sqlUpdate.ExecuteNonQuery();
                         }
                     }
                     else
                     {
-                        using (var sql3 = new SqlCommand("INSERT INTO N_STAMMDATEN_EINSTELLUNGEN (EINSTELLUNGEN) Values(@ms)", ConApiConnection.SqlConnection))
+                        using (var sqlInsert = new SqlCommand("INSERT INTO N_STAMMDATEN_EINSTELLUNGEN (EINSTELLUNGEN) Values(@ms)", ConApiConnection.SqlConnection))
                         {
-                            sql3.Parameters.Add("@ms", SqlDbType.Xml).Value = ms;
-                            sql3.ExecuteNonQuery();
+                            sqlInsert.Parameters.Add("@ms", SqlDbType.Xml).Value = ms;
+                            sqlInsert.ExecuteNonQuery();
                         }
                     }
                 }
@@ -627,10 +625,10 @@ namespace DMSStammdatenNorvoVio.Workflow
                     {
                         dt.Load(reader);
 
-                        foreach (DataRow rows in dt.Rows)
+                        foreach (DataRow row in dt.Rows)
                         {
                             // Only the first row is used; the loop breaks after it.
-                            sms = (rows["EINSTELLUNGEN"]).ToString();
+                            sms = (row["EINSTELLUNGEN"]).ToString();
                             break;
                         }
                         reader.Close();

@@ -75,7 +75,7 @@ namespace DMSStammdatenNorvoVio.Workflow
 
                 // ContentWorkItem reads Shell in its constructor, so this must run after
                 // IShellWorkItem.Run has stored the workspace.
-                ContentWorkItem oContentWorkItem = (ContentWorkItem)this.WorkItems.AddNew<ContentWorkItem>("DMSStammdatenNorvoVio.Workflow.ContentWorkItem");
+                ContentWorkItem oContentWorkItem = this.WorkItems.AddNew<ContentWorkItem>("DMSStammdatenNorvoVio.Workflow.ContentWorkItem");
                 oContentWorkItem.Run();
 
                 presentationManager.UpdatePresentations();
@@ -87,10 +87,6 @@ namespace DMSStammdatenNorvoVio.Workflow
                 // Errors are traced and not rethrown, so the shell keeps running after a failed
                 // start.
                 Tracer.ErrorException(Namespace.TraceCategory, ex);
-            }
-            finally
-            {
-                System.Console.WriteLine("TODO");
             }
         }
         #endregion
